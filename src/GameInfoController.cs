@@ -183,7 +183,7 @@ public class GameInfoController : MonoBehaviour {
     }
     private void powerupEvent(PowerupsController.PowerupType typ, Vector3 pos)
     {
-        if (typ == PowerupsController.PowerupType.Speed)
+        if (typ == PowerupsController.PowerupType.Boost)
         {
             this.boost++;
         }

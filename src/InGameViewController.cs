@@ -253,7 +253,7 @@ public class InGameViewController : MonoBehaviour {
 		
 		// Each coin value gets its own icon, and scale is reset to 1 because Update keeps
 		// shrinking the sprites.
-		if(coinValue == CoinController.CoinValue.One) {
+		if(coinValue == CoinController.CoinValue.Yellow) {
 			flyOffCoins[_flyOffCoinIndex].spriteName = "UI_icon_I1";
 			flyOffCoins[_flyOffCoinIndex].transform.localScale = new Vector3(1f, 1f, 1f);
 		}

@@ -172,7 +172,7 @@ public class MainViewController : MonoBehaviour {
 			item_t.updataItem(i);
 		}
 		
-		RankingScore selfData = RankingListController.getInstance().getRankingBySelf();
+		Ranking selfData = RankingListController.getInstance().getRankingBySelf();
 		// Players ranked below 20 with a score get an extra row 21 for themselves.
 		if (selfData.Number >20 && selfData.Score > 0)
 		{

@@ -483,6 +483,7 @@ public class PlayerController : MonoBehaviour
 	public void UnHook ()
 	{
 		InputController.InputEvent -= new InputController.InputEventHandler(InputEvent);
+		_eventsHooked = false;
 	}
 
 	private void raiseEvent(playerEventType eventType, PlayerController player)

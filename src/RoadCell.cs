@@ -1632,6 +1632,31 @@ public class RoadCell
     }
 
     /// <summary>
+    /// Stretches every mesh of a tile along z by zScale. The first vertices and the factor are kept
+    /// in a MeshVerts on the mesh's object, so a later cut starts again from them and Restore puts
+    /// them back.
+    /// </summary>
+    public static void cutMesh(GameObject tile, float zScale)
+    {
+        foreach (MeshFilter filter in tile.GetComponentsInChildren<MeshFilter>(true))
+        {
+            if (filter.mesh == null || filter.mesh.vertices == null)
+                continue;
+            MeshVerts saved = filter.GetComponent<MeshVerts>();
+            if (saved == null)
+            {
+                saved = filter.gameObject.AddComponent<MeshVerts>();
+                saved.verts = filter.mesh.vertices;
+            }
+            saved.zScale = zScale;
+            Vector3[] verts = new Vector3[saved.verts.Length];
+            for (int n = 0; n < verts.Length; n++)
+                verts[n] = new Vector3(saved.verts[n].x, saved.verts[n].y, saved.verts[n].z * zScale);
+            filter.mesh.vertices = verts;
+        }
+    }
+
+    /// <summary>
     /// This is like GetRelativeMeshPosition, but for the side chosen at a T cell. The entry heading
     /// of newCellDir picks the side. If it matches no side of c's T heading, or c is not a T cell,
     /// Vector3.zero is returned, not c.position.
@@ -2597,4 +2622,7 @@ public class RoadCell
     /// spans.
     /// </summary>
     public const float _SCALING = 6f;
+
+    // Coin rows as ints, in TileRow's order.
+    public const int ROW_RIGHT = (int)TileRow.Right, ROW_MIDDLE = (int)TileRow.Middle, ROW_LEFT = (int)TileRow.Left;
 }

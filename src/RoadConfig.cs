@@ -17,7 +17,7 @@ public class RoadCreationQueueItem
 	{}
 
 	public
-	RoadCreationQueueItem( RoadCell.CellType _cellType, int _quantity, bool _enableZScale )
+	RoadCreationQueueItem( RoadCell.CellType _cellType, int _quantity, bool _enableZScale = false )
 	{
 		type			= _cellType;
 		quantity		= _quantity;

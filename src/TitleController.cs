@@ -57,6 +57,7 @@ public class TitleController : MonoBehaviour {
     {
         loginBtn.SetActive(false);
         loadingGo.SetActive(true);
+		if (OnBeforeSceneLoad.Activate != null) OnBeforeSceneLoad.Activate();
 		// Update reads progress from this handle once it is set; before that the slider is left
 		// alone.
 		_async = Application.LoadLevelAsync("game");

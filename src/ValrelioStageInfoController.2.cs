@@ -3,13 +3,6 @@ using System;
 using UnityEngine;
 
 public partial class ValrelioStageInfoController : MonoBehaviour {
-	/// <summary>
-	/// Stage numbers are 1-based; every list lookup below uses mCurStage - 1, so mCurStage must be
-	/// set to 1 or more before any getter is called.
-	/// </summary>
-	private int mCurStage;
-	private List<ValrelioStageInfo> mValrelioStageInfoList;
-	private int mMaxStage;
 
 	void OnDestroy() {
 		// Unsubscribes from the static event so a destroyed controller is not called again when a
