@@ -21,11 +21,6 @@ public static class GameScene {
 	public static void Create() {
 		HashSet<GameObject> before = new HashSet<GameObject>(Runtime.Roots());
 
-		// Raised before the level's own objects exist: MenuController drops the title's views.
-		if(OnBeforeSceneLoad.Activate != null) {
-			OnBeforeSceneLoad.Activate();
-		}
-
 		MakePrefabs();
 
 		// ---- singletons (each sets its static instance in Awake)
@@ -363,7 +358,8 @@ public static class GameScene {
 	/// coin tiles, powerups and the effects.
 	/// </summary>
 	static void MakePrefabs() {
-		if(prefabsMade) {
+		// Assets survive loads (and Runtime.Reset): made once.
+		if(prefabsMade && Resources.Load("Themes/" + ThemeMeshPath + "/I-Tile") != null) {
 			return;
 		}
 		prefabsMade = true;

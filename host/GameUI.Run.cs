@@ -35,17 +35,11 @@ public static partial class GameUI {
 		// The milestone and mission banners show while their tween plays, then hide again.
 		GameObject distEff = Make.Obj("DistEff", panel);
 		hud.distLbl = Make.Label(distEff, "Label");
-		Fade(hud.distLbl.gameObject, 1f, 0f, 1.5f);
-		hud.distEff = PlayTween(distEff, distEff);
-		hud.distEff.disableWhenFinished = DisableCondition.DisableAfterForward;
-		distEff.SetActive(false);
+		hud.distEff = Banner(distEff, Fade(hud.distLbl.gameObject, 1f, 0f, 1.5f));
 
 		GameObject messageEff = Make.Obj("MessageEff", panel);
 		hud.message = Make.Label(messageEff, "Text");
-		Fade(hud.message.gameObject, 1f, 0f, 2f);
-		hud.messageEff = PlayTween(messageEff, messageEff);
-		hud.messageEff.disableWhenFinished = DisableCondition.DisableAfterForward;
-		messageEff.SetActive(false);
+		hud.messageEff = Banner(messageEff, Fade(hud.message.gameObject, 1f, 0f, 2f));
 
 		// The coin sprites that fly to the counter, and the camera that places them.
 		hud.flyOffPos = Make.Obj("CoinTarget", panel).transform;
@@ -53,7 +47,7 @@ public static partial class GameUI {
 		hud.flyOffCoinsTweenColor = new List<TweenColor>();
 		hud.flyOffCoinsButtonTween = new List<UIPlayTween>();
 		for(int i = 0; i < flyOffCoinCount; i++) {
-			UISprite coin = Make.Sprite(panel, "FlyCoin" + i, "UI_icon_I1");
+			UISprite coin = Make.Sprite(panel, "FlyCoin" + i);
 			coin.transform.localPosition = new Vector3(50f, 750f, 1f);
 			hud.flyOffCoins.Add(coin);
 			hud.flyOffCoinsTweenColor.Add(Tween<TweenColor>(coin.gameObject, 0.5f));
@@ -66,6 +60,18 @@ public static partial class GameUI {
 		Btn(panel, "BoostBtn", MenuBtnType.game_boost);
 		Btn(panel, "WingsBtn", MenuBtnType.game_wings);
 		Close(panel, UIViewType.Playing, UIViewType.In_game);
+	}
+
+	/// <summary>
+	/// A banner that each Play shows for the tween's duration: the UIPlayTween activates it, hides
+	/// it when the tween has ended and rewinds the tween, so the next Play runs the whole tween again.
+	/// </summary>
+	static UIPlayTween Banner(GameObject banner, UITweener tween) {
+		UIPlayTween play = PlayTween(banner, banner);
+		play.disableWhenFinished = DisableCondition.DisableAfterForward;
+		play.onFinished.Add(new EventDelegate(tween.ResetToBeginning));
+		banner.SetActive(false);
+		return play;
 	}
 
 	/// <summary>UI/Tutorial: the gesture hints of the tutorial run, open with the HUD.</summary>

@@ -86,16 +86,13 @@ public static class Program {
 			case "show":
 				Show(output);
 				break;
-			case "dbg":
-				Dbg(output);
-				break;
 			case "tree":
 				Tree(rest, output);
 				break;
 			case "quit":
 				return false;
 			default:
-				output.WriteLine("error: unknown command '" + cmd + "' (tap PATH, slide PATH VALUE, key NAME, tilt X, wait SECONDS, show, quit)");
+				output.WriteLine("error: unknown command '" + cmd + "' (tap PATH, slide PATH VALUE, key NAME, tilt X, wait SECONDS, show, tree [PATH], quit)");
 				break;
 			}
 		}
@@ -188,16 +185,6 @@ public static class Program {
 			return;
 		}
 		Runtime.Run(seconds, FrameStep);
-	}
-
-	static void Dbg(TextWriter output) {
-		PlayerController p = GameController.GetInstance().getCurrentPlayer();
-		RoadCell cell = RoadController.GetInstance().getCurrentCell();
-		output.WriteLine("player " + p.transform.position + " root " + p.rootTransform.position + " cell " + cell.num + " " + cell.type + " prog " + p.cellProgress + " action " + p.currentAction + " tilt " + p.tilt);
-		foreach(CoinController c in UnityEngine.Object.FindObjectsOfType(typeof(CoinController))) {
-			if((c.transform.position - p.transform.position).sqrMagnitude < 100f)
-				output.WriteLine("  coin " + c.transform.position + " r " + c.GetComponent<Renderer>().enabled + " parent " + c.transform.parent.parent.name + " " + c.transform.parent.parent.position);
-		}
 	}
 
 	/// <summary>Lists the objects under PATH (all roots without one), inactive ones marked.</summary>

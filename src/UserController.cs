@@ -253,7 +253,11 @@ public class UserController : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Also keeps the data in PlayerPrefs at once, since not every caller saves (a mail's reward).
+	/// </summary>
 	void dataChanged() {
+		saveData();
 		if (OnDataUpdated != null) {
 			OnDataUpdated();
 		}

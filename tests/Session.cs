@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +18,23 @@ public class Session {
 		this.prefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", this.prefsFile);
 		Runtime.Reset();
+		ClearStaticEvents();
 		Program.Start();
+	}
+
+	/// <summary>
+	/// A new process starts with no listeners: drops the static events' handlers that the ended
+	/// objects left behind (MenuController never unsubscribes from MenuBtn.OnMenuBtn, as it lives
+	/// as long as the program).
+	/// </summary>
+	static void ClearStaticEvents() {
+		foreach(Type type in typeof(MenuController).Assembly.GetTypes()) {
+			foreach(FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+				if(typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !field.IsLiteral && !type.ContainsGenericParameters) {
+					field.SetValue(null, null);
+				}
+			}
+		}
 	}
 
 	/// <summary>Runs each command as typed into the host and returns what it printed.</summary>
