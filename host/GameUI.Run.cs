@@ -18,9 +18,9 @@ public static partial class GameUI {
 		hud.coinLabel = Make.Label(panel, "Coins", "0");
 		hud.scoreLabel = Make.Label(panel, "Score", "0");
 		hud.distLabel = Make.Label(panel, "Distance", "0 M");
-		hud.bstSpr = Make.Sprite(panel, "BoostTime");
-		hud.invSpr = Make.Sprite(panel, "InvisibleTime");
-		hud.mgtSpr = Make.Sprite(panel, "MagnetTime");
+		hud.bstSpr = Make.Sprite(panel, "BoostTime", "ui_icon_boost");
+		hud.invSpr = Make.Sprite(panel, "InvisibleTime", "ui_icon_invisible");
+		hud.mgtSpr = Make.Sprite(panel, "MagnetTime", "ui_icon_magnet");
 		hud.bsterSprs = new UISprite[0];
 
 		hud.missionBar = Make.Slider(panel, "MissionBar");
@@ -89,16 +89,16 @@ public static partial class GameUI {
 		tut.ta_tilt_in = Fade(tut.spr_tilt.gameObject, 0f, 1f);
 		tut.ta_tilt_out = Fade(tut.spr_tilt.gameObject, 1f, 0f);
 
-		tut.spr_arrow_up = Make.Sprite(hints, "ArrowUp");
+		tut.spr_arrow_up = Make.Sprite(hints, "ArrowUp", "ui_tutorial_arrow_up");
 		tut.ta_arrow_up_in = Fade(tut.spr_arrow_up.gameObject, 0f, 1f);
 		tut.ta_arrow_up_out = Fade(tut.spr_arrow_up.gameObject, 1f, 0f);
-		tut.spr_arrow_down = Make.Sprite(hints, "ArrowDown");
+		tut.spr_arrow_down = Make.Sprite(hints, "ArrowDown", "ui_tutorial_arrow_down");
 		tut.ta_arrow_down_in = Fade(tut.spr_arrow_down.gameObject, 0f, 1f);
 		tut.ta_arrow_down_out = Fade(tut.spr_arrow_down.gameObject, 1f, 0f);
-		tut.spr_arrow_left = Make.Sprite(hints, "ArrowLeft");
+		tut.spr_arrow_left = Make.Sprite(hints, "ArrowLeft", "ui_tutorial_arrow_left");
 		tut.ta_arrow_left_in = Fade(tut.spr_arrow_left.gameObject, 0f, 1f);
 		tut.ta_arrow_left_out = Fade(tut.spr_arrow_left.gameObject, 1f, 0f);
-		tut.spr_arrow_right = Make.Sprite(hints, "ArrowRight");
+		tut.spr_arrow_right = Make.Sprite(hints, "ArrowRight", "ui_tutorial_arrow_right");
 		tut.ta_arrow_right_in = Fade(tut.spr_arrow_right.gameObject, 0f, 1f);
 		tut.ta_arrow_right_out = Fade(tut.spr_arrow_right.gameObject, 1f, 0f);
 
@@ -111,7 +111,7 @@ public static partial class GameUI {
 		tut.spr_anchor_right = Make.Sprite(hints, "AnchorRight");
 		tut.spr_anchor_right.transform.localPosition = new Vector3(100f, 0f, 0f);
 
-		tut.spr_finger = Make.Sprite(hints, "Finger");
+		tut.spr_finger = Make.Sprite(hints, "Finger", "ui_tutorial_finger");
 		tut.ta_finger_in = Fade(tut.spr_finger.gameObject, 0f, 1f);
 		tut.ta_finger_out = Fade(tut.spr_finger.gameObject, 1f, 0f);
 		tut.tt_finger = Tween<TweenTransform>(tut.spr_finger.gameObject, 0.6f);
@@ -126,7 +126,7 @@ public static partial class GameUI {
 		PauseViewController pause = panel.AddComponent<PauseViewController>();
 		pause.stageLbl = Make.Label(panel, "Stage");
 		pause.missionDesc = Make.Label(panel, "Mission");
-		pause.missionSpr = Make.Sprite(panel, "MissionClear");
+		pause.missionSpr = Make.Sprite(panel, "MissionClear", "ui_mission_clear");
 		MenuBtn resume = Btn(panel, "ResumeBtn", MenuBtnType.game_resume_countdown);
 		resume.isBackBtn = true;
 		Btn(panel, "RestartBtn", MenuBtnType.game_restart);
@@ -158,7 +158,7 @@ public static partial class GameUI {
 		res.scoreBestLabel = Make.Label(anim, "Best");
 		res.missionLabel = Make.Label(anim, "Mission");
 		res.expGoldLabel = Make.Label(anim, "ExpGold");
-		res.missionClearGrp = Make.Sprite(anim, "MissionClear").gameObject;
+		res.missionClearGrp = Make.Sprite(anim, "MissionClear", "ui_mission_clear").gameObject;
 		res.restartGrp = UIBtn(panel, "RestartBtn", MenuBtnType.game_restart).gameObject;
 		Btn(panel, "TitleBtn", MenuBtnType.to_title_from_game);
 		Close(panel, UIViewType.Result);

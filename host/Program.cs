@@ -268,8 +268,9 @@ public static class Program {
 			output.WriteLine(sb.ToString());
 		}
 		UISprite sprite = go.GetComponent<UISprite>();
-		if(sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName)) {
-			output.WriteLine("  sprite " + sprite.spriteName + "  (" + go.name + ")");
+		// A faded-out or emptied sprite is not seen; a partly filled one shows its fill.
+		if(sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName) && sprite.alpha > 0f && sprite.fillAmount > 0f) {
+			output.WriteLine("  sprite " + sprite.spriteName + (sprite.fillAmount < 1f ? " fill " + sprite.fillAmount.ToString("0.00") : "") + "  (" + go.name + ")");
 		}
 		UILabel label = go.GetComponent<UILabel>();
 		if(label != null && label.enabled && !string.IsNullOrEmpty(label.text)) {

@@ -331,6 +331,15 @@ public class GameController : MonoBehaviour {
 		}
 		endRun();
 		setState(gameState.title);
+		StartCoroutine(returnToMenu());
+	}
+
+	/// <summary>
+	/// A frame later, so the result's own handler of the same button (finishGame) has recorded the
+	/// run's ranking score before the main menu draws the ranking.
+	/// </summary>
+	IEnumerator returnToMenu () {
+		yield return null;
 		toMenu();
 
 		UserController user = UserController.getInstance();

@@ -80,7 +80,7 @@ public class MenuJobsTests : IDisposable {
 	[Fact]
 	public void NextRunUsesTheCurrentRoleAndTheAttributesBonus() {
 		Session s = With("Roles", "3;False#1;True#1;True#1;False#2;True#1;True#1;True#1",
-			"Attributes", "False#0;False#1;False#2;True#0;True#0;True#0;True#0;True#0");
+			"Attributes", "True#0;False#1;False#2;True#0;True#0;True#0;True#0;True#0");
 		string result = Run(s);
 		Assert.Contains("(4%)\\n0(10%)\"  (ExpGold)", result);
 		Assert.True(Runtime.Find("Runners/Runner_4").activeSelf);
@@ -159,6 +159,9 @@ public class MenuJobsTests : IDisposable {
 	public void AFinishedRunCountsForMissionsGiftsAndRanking() {
 		Session s = With("DailyMission", Now(0) + ";4;9990;0;0;0", "Gift", Now(0) + ";0;0");
 		Run(s);
+		Match self = Regex.Match(s.Do("show"), "label \"你\"  \\(Name\\)\\s+label \"(\\d+)\"  \\(Score\\)");
+		Assert.True(self.Success);
+		Assert.True(int.Parse(self.Groups[1].Value) > 0);
 		Assert.Equal(5, GiftController.getInstance().TotalGift);
 		string screen = s.Do("tap UI/Title_Main/MailBtn", "wait 1", "show");
 		Assert.Contains(Label("+100", "Reward"), screen);
@@ -166,10 +169,6 @@ public class MenuJobsTests : IDisposable {
 		screen = s.Do("tap UI/Mail/MissionTab", "wait 1", "show");
 		Assert.Contains(Label("5/5", "Progress"), screen);
 		Assert.Contains(Label("10000/10000", "Progress"), screen);
-
-		Match self = Regex.Match(s.Do("key Escape", "wait 1", "show"), "label \"你\"  \\(Name\\)\\s+label \"(\\d+)\"  \\(Score\\)");
-		Assert.True(self.Success);
-		Assert.True(int.Parse(self.Groups[1].Value) > 0);
 	}
 
 	// J18 rule: a claimed mail gives its reward to the top bar and goes, once; both are kept.

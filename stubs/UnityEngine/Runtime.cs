@@ -105,8 +105,10 @@ namespace UnityEngine {
 
 			phase = Phase.Update;
 			RunStarts();
-			foreach (MonoBehaviour mb in behaviours.ToArray()) {
-				if (mb.isOn && mb.started && !mb.destroyed) CallMessage(mb, "Update");
+			// Only what was on when the pass began: a button switched on by an Update of this frame
+			// does not see this frame's key press too.
+			foreach (MonoBehaviour mb in behaviours.FindAll(b => b.isOn && b.started && !b.destroyed)) {
+				if (mb.isOn && !mb.destroyed) CallMessage(mb, "Update");
 			}
 			RunInvokes();
 			phase = Phase.Coroutines;
