@@ -170,8 +170,7 @@ public static partial class GameUI {
 		GameObject row = Make.Obj("MailItem");
 		row.AddComponent<Collider>();
 		MailGrid mail = row.AddComponent<MailGrid>();
-		row.AddComponent<UIButton>();
-		row.AddComponent<MailRowClick>();
+		row.AddComponent<UIButton>().onClick.Add(new EventDelegate(mail.onButtonClick));
 		mail.lebelTime = Make.Label(row, "Time");
 		mail.spriteReward = Make.Sprite(row, "Icon");
 		mail.lebelReward = Make.Label(row, "Reward");

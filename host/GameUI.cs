@@ -141,13 +141,3 @@ public static partial class GameUI {
 		return go;
 	}
 }
-
-/// <summary>
-/// The inspector wiring of a mail row's button (NGUI's onClick → MailGrid.onButtonClick), kept on
-/// the row so that every Instantiated row calls its own MailGrid.
-/// </summary>
-public class MailRowClick : MonoBehaviour {
-	void OnClick() {
-		GetComponent<MailGrid>().onButtonClick();
-	}
-}

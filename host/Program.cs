@@ -86,13 +86,10 @@ public static class Program {
 			case "show":
 				Show(output);
 				break;
-			case "tree":
-				Tree(rest, output);
-				break;
 			case "quit":
 				return false;
 			default:
-				output.WriteLine("error: unknown command '" + cmd + "' (tap PATH, slide PATH VALUE, key NAME, tilt X, wait SECONDS, show, tree [PATH], quit)");
+				output.WriteLine("error: unknown command '" + cmd + "' (tap PATH, slide PATH VALUE, key NAME, tilt X, wait SECONDS, show, quit)");
 				break;
 			}
 		}
@@ -185,27 +182,6 @@ public static class Program {
 			return;
 		}
 		Runtime.Run(seconds, FrameStep);
-	}
-
-	/// <summary>Lists the objects under PATH (all roots without one), inactive ones marked.</summary>
-	static void Tree(string path, TextWriter output) {
-		if(path.Length == 0) {
-			foreach(GameObject root in Runtime.Roots()) {
-				Tree(root, 0, output);
-			}
-			return;
-		}
-		GameObject go = FindOrComplain(path, output);
-		if(go != null) {
-			Tree(go, 0, output);
-		}
-	}
-
-	static void Tree(GameObject go, int depth, TextWriter output) {
-		output.WriteLine(new string(' ', 2 * depth) + go.name + (go.activeSelf ? "" : "  (inactive)"));
-		foreach(Transform child in go.transform) {
-			Tree(child.gameObject, depth + 1, output);
-		}
 	}
 
 	// ---------------------------------------------------------------- show
