@@ -159,7 +159,7 @@ public class UserController : MonoBehaviour {
 
 	/// <summary>
 	/// Spends the experience of one level and gives 500 gold a level, plus 1 gem (5 gems every
-	/// fifth level).
+	/// fifth level); saved at once, as every change.
 	/// </summary>
 	public void levelUp() {
 		if (!canLevelUp()) {
@@ -175,7 +175,6 @@ public class UserController : MonoBehaviour {
 		if (OnLvlUpReward != null) {
 			OnLvlUpReward(rewardGold, rewardGem);
 		}
-		saveData();
 	}
 
 	public void addGold(int count) {
@@ -249,7 +248,6 @@ public class UserController : MonoBehaviour {
 				lifeTime = 0;
 			}
 			dataChanged();
-			saveData();
 		}
 	}
 

@@ -170,7 +170,7 @@ public class RunTests : IDisposable {
 		powerups.powerupCollected(PowerupsController.PowerupType.Magnet, Runner.transform.position);
 		s.Do("wait 1");
 		Assert.True(Runner.magnetActive);
-		Assert.InRange(fill.fillAmount, 0.5f, 1f);
+		Assert.Matches("sprite ui_icon_magnet fill 0\\.[5-9]", s.Do("show"));
 		float time = GameController.GetInstance().powerupTime + Info.getTotalBonus().PropMagnetTime;
 		Steer(s, () => false, time - 1.5f);
 		Assert.True(Runner.magnetActive);
