@@ -8,30 +8,15 @@ using Xunit;
 /// Issue 5, the menus (J17-J24), through the host's scenes on saved data; each test also fails on
 /// a script exception printed to the console.
 /// </summary>
-public class MenuJobsTests : IDisposable {
-
-	readonly StringWriter console = new StringWriter();
-	readonly TextWriter stderr = Console.Error;
+public class MenuJobsTests : NoScriptException {
 
 	public MenuJobsTests() {
-		Console.SetError(console);
 		AndroidJavaObject.calls.Clear();
-	}
-
-	public void Dispose() {
-		Console.SetError(stderr);
-		Assert.DoesNotContain("Exception", console.ToString());
 	}
 
 	/// <summary>A logged-in session on saved data: PlayerPrefs keys and values in pairs.</summary>
 	static Session With(params string[] keysAndValues) {
-		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
-		string text = "";
-		for(int i = 0; i < keysAndValues.Length; i += 2) {
-			text += keysAndValues[i] + "\t" + keysAndValues[i + 1] + "\n";
-		}
-		File.WriteAllText(file, text);
-		Session s = new Session(file);
+		Session s = Session.WithPrefs(keysAndValues);
 		s.Login();
 		return s;
 	}
@@ -51,9 +36,6 @@ public class MenuJobsTests : IDisposable {
 			"tap UI/Pause/QuitBtn", "wait 3", "show", "tap UI/Result/TitleBtn", "wait 3");
 	}
 
-	static string Label(string text, string name) {
-		return "label \"" + text + "\"  (" + name + ")";
-	}
 
 	// J21: a role unlocked with gems, selected and levelled with gold; all of it saved.
 	[Fact]
@@ -61,18 +43,18 @@ public class MenuJobsTests : IDisposable {
 		Session s = With("User", User(50000, 100));
 		s.Do("tap UI/Title_Main/CharacterBtn", "wait 1", "tap UI/Character/NextBtn", "tap UI/Character/NextBtn", "tap UI/Character/NextBtn");
 		string screen = s.Do("tap UI/Character/UnlockBtn", "wait 1", "show");
-		Assert.Contains(Label("70", "Gems"), screen);
+		Assert.Contains(Session.Label("70", "Gems"), screen);
 		Assert.Contains("UI/Character/SelectBtn  select_char 4", screen);
-		Assert.Contains(Label("Selected", "Label"), s.Do("tap UI/Character/SelectBtn", "wait 1", "show"));
+		Assert.Contains(Session.Label("Selected", "Label"), s.Do("tap UI/Character/SelectBtn", "wait 1", "show"));
 		screen = s.Do("tap UI/Character/LevelUpBtn", "wait 1", "show");
-		Assert.Contains(Label("49,000", "Gold"), screen);
-		Assert.Contains(Label("Gold +7%", "Skill"), screen);
+		Assert.Contains(Session.Label("49,000", "Gold"), screen);
+		Assert.Contains(Session.Label("Gold +7%", "Skill"), screen);
 
 		s = s.Restart();
 		s.Login();
 		screen = s.Do("tap UI/Title_Main/CharacterBtn", "wait 1", "show");
 		Assert.Contains("select_char 4  [disabled]", screen);
-		Assert.Contains(Label("Gold +7%", "Skill"), screen);
+		Assert.Contains(Session.Label("Gold +7%", "Skill"), screen);
 	}
 
 	// J21, J22: the next run takes the current role's runner, and its bonus with the level's and
@@ -101,9 +83,9 @@ public class MenuJobsTests : IDisposable {
 		s = s.Restart();
 		s.Login();
 		screen = s.Do("tap UI/Title_Main/EquipmentsBtn", "wait 1", "show");
-		Assert.Contains(Label("0", "Gold"), screen);
-		Assert.Single(Regex.Matches(screen, Regex.Escape(Label("Lv 1", "Level"))));
-		Assert.Equal(7, Regex.Matches(screen, Regex.Escape(Label("LOCKED", "Level"))).Count);
+		Assert.Contains(Session.Label("0", "Gold"), screen);
+		Assert.Single(Regex.Matches(screen, Regex.Escape(Session.Label("Lv 1", "Level"))));
+		Assert.Equal(7, Regex.Matches(screen, Regex.Escape(Session.Label("LOCKED", "Level"))).Count);
 	}
 
 	// J23: 1000 coins for 10 gems, then five lives for 20 gems.
@@ -111,11 +93,11 @@ public class MenuJobsTests : IDisposable {
 	public void CoinsAndLivesAreBoughtWithGems() {
 		Session s = With("User", User(1000, 100));
 		string screen = s.Do("tap UI/Title_Main/CoinsBtn", "wait 1", "tap UI/Coin/Pack0", "wait 1", "show");
-		Assert.Contains(Label("2,000", "Gold"), screen);
-		Assert.Contains(Label("90", "Gems"), screen);
+		Assert.Contains(Session.Label("2,000", "Gold"), screen);
+		Assert.Contains(Session.Label("90", "Gems"), screen);
 		screen = s.Do("key Escape", "wait 1", "tap UI/Title_Main/EnergyBtn", "wait 1", "tap UI/Energy/BuyBtn", "wait 1", "key Escape", "wait 1", "show");
-		Assert.Contains(Label("70", "Gems"), screen);
-		Assert.Contains(Label("5", "EnergyLabel"), screen);
+		Assert.Contains(Session.Label("70", "Gems"), screen);
+		Assert.Contains(Session.Label("5", "EnergyLabel"), screen);
 	}
 
 	// J23 rule: a gem pack goes to the Android stand-in's pay, which never answers: no gems.
@@ -124,7 +106,7 @@ public class MenuJobsTests : IDisposable {
 		Session s = With("User", User(2000, 5));
 		s.Do("tap UI/Title_Main/GemsBtn", "wait 1", "tap UI/Gem/Pack0", "wait 30");
 		Assert.Contains("pay(6)", AndroidJavaObject.calls);
-		Assert.Contains(Label("5", "Gems"), s.Do("show"));
+		Assert.Contains(Session.Label("5", "Gems"), s.Do("show"));
 		s = s.Restart();
 		s.Login();
 		Assert.Equal(5, UserController.getInstance().Gem);
@@ -136,18 +118,18 @@ public class MenuJobsTests : IDisposable {
 	public void APurchaseWithoutEnoughMoneyIsRefusedAndOpensTheShop() {
 		Session s = With("User", User(1000, 5, 0));
 		s.Do("tap UI/Title_Main/CharacterBtn", "wait 1", "tap UI/Character/NextBtn", "tap UI/Character/NextBtn", "tap UI/Character/NextBtn");
-		Assert.Contains(Label("Not enough gems!", "Text"), s.Do("tap UI/Character/UnlockBtn", "wait 1", "show"));
+		Assert.Contains(Session.Label("Not enough gems!", "Text"), s.Do("tap UI/Character/UnlockBtn", "wait 1", "show"));
 		Assert.Contains("view Gem", s.Do("tap UI/Dialog/OkBtn", "wait 1", "show"));
 		Assert.True(RolesController.getInstance().getRole(3).IsLocked);
 
 		s.Do("key Escape", "wait 1", "key Escape", "wait 1", "tap UI/Title_Main/EquipmentsBtn", "wait 1", "tap UI/Equipments/DrawBtn", "wait 1");
-		Assert.Contains(Label("Not enough coins!", "Text"), s.Do("tap UI/Draw_equ/NormalBtn", "wait 1", "show"));
+		Assert.Contains(Session.Label("Not enough coins!", "Text"), s.Do("tap UI/Draw_equ/NormalBtn", "wait 1", "show"));
 		Assert.Contains("view Coin", s.Do("tap UI/Dialog/OkBtn", "wait 1", "show"));
 		Assert.True(AttributeController.getInstance().getAttribute(0).IsLocked);
 
 		s.Do("key Escape", "wait 1", "key Escape", "wait 1", "key Escape", "wait 1",
 			"tap UI/Title_Main/StageSelectBtn", "wait 1", "tap UI/Stage_select/Btn_1", "wait 1");
-		Assert.Contains(Label("Not enough hearts!", "Text"), s.Do("tap UI/Item_select/StartBtn", "wait 1", "show"));
+		Assert.Contains(Session.Label("Not enough hearts!", "Text"), s.Do("tap UI/Item_select/StartBtn", "wait 1", "show"));
 		Assert.Contains("view Energy", s.Do("tap UI/Dialog/OkBtn", "wait 1", "show"));
 		Assert.Equal(1000, UserController.getInstance().Gold);
 		Assert.Equal(5, UserController.getInstance().Gem);
@@ -164,11 +146,11 @@ public class MenuJobsTests : IDisposable {
 		Assert.True(int.Parse(self.Groups[1].Value) > 0);
 		Assert.Equal(5, GiftController.getInstance().TotalGift);
 		string screen = s.Do("tap UI/Title_Main/MailBtn", "wait 1", "show");
-		Assert.Contains(Label("+100", "Reward"), screen);
-		Assert.Contains(Label("+5000", "Reward"), screen);
+		Assert.Contains(Session.Label("+100", "Reward"), screen);
+		Assert.Contains(Session.Label("+5000", "Reward"), screen);
 		screen = s.Do("tap UI/Mail/MissionTab", "wait 1", "show");
-		Assert.Contains(Label("5/5", "Progress"), screen);
-		Assert.Contains(Label("10000/10000", "Progress"), screen);
+		Assert.Contains(Session.Label("5/5", "Progress"), screen);
+		Assert.Contains(Session.Label("10000/10000", "Progress"), screen);
 	}
 
 	// J18 rule: a claimed mail gives its reward to the top bar and goes, once; both are kept.
@@ -176,9 +158,9 @@ public class MenuJobsTests : IDisposable {
 	public void AMailIsClaimedOnceAndItsRewardKept() {
 		Session s = With("User", User(2000, 5), "Mail", "每日任务2#捡到10个加速道具#Gem#2#" + Now(0));
 		s.Do("tap UI/Title_Main/MailBtn", "wait 1", "tap UI/Mail/MailList/Grid/item 0", "wait 1", "tap UI/MailPopup/YesBtn", "wait 1");
-		Assert.Contains(Label("No mail", "NoMail"), s.Do("show"));
+		Assert.Contains(Session.Label("No mail", "NoMail"), s.Do("show"));
 		Assert.Contains("is not active", s.Do("tap UI/Mail/MailList/Grid/item 0"));
-		Assert.Contains(Label("7", "Gems"), s.Do("key Escape", "wait 1", "show"));
+		Assert.Contains(Session.Label("7", "Gems"), s.Do("key Escape", "wait 1", "show"));
 
 		s = s.Restart();
 		s.Login();
@@ -191,8 +173,8 @@ public class MenuJobsTests : IDisposable {
 	public void ANewDayResetsTheMissionsAndGivesGiftPoints() {
 		Session s = With("DailyMission", Now(1) + ";4;9990;3;0;0", "Gift", Now(1) + ";600;20");
 		string screen = s.Do("tap UI/Title_Main/MailBtn", "wait 1", "tap UI/Mail/MissionTab", "wait 1", "show");
-		Assert.Contains(Label("0/5", "Progress"), screen);
-		Assert.Contains(Label("0/10000", "Progress"), screen);
+		Assert.Contains(Session.Label("0/5", "Progress"), screen);
+		Assert.Contains(Session.Label("0/10000", "Progress"), screen);
 		Assert.DoesNotContain("4/5", screen);
 		Assert.Equal(120, GiftController.getInstance().TotalGift);
 	}
@@ -203,7 +185,7 @@ public class MenuJobsTests : IDisposable {
 		Session s = With("User", User(2000, 5), "Gift", Now(0) + ";0;150");
 		string screen = s.Do("tap UI/Title_Main/GiftBtn", "wait 1", "tap UI/Gift/DrawBtn", "wait 1", "show");
 		Assert.Contains("view Picture_popup", screen);
-		Assert.Contains(Label("Congratulations!", "Title"), screen);
+		Assert.Contains(Session.Label("Congratulations!", "Title"), screen);
 		UserController u = UserController.getInstance();
 		int stock = 0;
 		foreach(Values.CS_TYPE type in Enum.GetValues(typeof(Values.CS_TYPE))) {

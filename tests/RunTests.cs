@@ -9,19 +9,7 @@ using Xunit;
 /// Item_select to the result and back to the main menu. Each test starts on saved data (stage 2
 /// open), seeds UnityEngine.Random, and fails on a script exception printed to the console.
 /// </summary>
-public class RunTests : IDisposable {
-
-	readonly StringWriter console = new StringWriter();
-	readonly TextWriter stderr = Console.Error;
-
-	public RunTests() {
-		Console.SetError(console);
-	}
-
-	public void Dispose() {
-		Console.SetError(stderr);
-		Assert.DoesNotContain("Exception", console.ToString());
-	}
+public class RunTests : NoScriptException {
 
 	/// <summary>gold;gem;life;lifeTime;level;experience;stock of the eight consumables.</summary>
 	static string User(int gold, int gems, int experience = 0, string stock = "0#0#0#0#0#0#0#0") {
@@ -30,13 +18,11 @@ public class RunTests : IDisposable {
 
 	/// <summary>Stages 1 and 2 open (and the user's data if given), logged in, on Item_select of the stage.</summary>
 	static Session At(int stage, string user = null) {
-		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 		string[] locks = new string[100];
 		for(int i = 0; i < locks.Length; i++) {
 			locks[i] = i < 2 ? "False" : "True";
 		}
-		File.WriteAllText(file, "StageLocksState\t" + string.Join(";", locks) + "\n" + (user == null ? "" : "User\t" + user + "\n"));
-		Session s = new Session(file);
+		Session s = Session.WithPrefs("StageLocksState", string.Join(";", locks), "User", user);
 		UnityEngine.Random.InitState(4);
 		s.Login();
 		s.Do("tap UI/Title_Main/StageSelectBtn", "wait 1", "tap UI/Stage_select/Btn_" + stage, "wait 1");
@@ -64,9 +50,6 @@ public class RunTests : IDisposable {
 		return UserController.getInstance();
 	}
 
-	static string Label(string text, string name) {
-		return "label \"" + text + "\"  (" + name + ")";
-	}
 
 	/// <summary>
 	/// Plays on as a player would, frame by frame, until the condition holds: the arrow key that the
@@ -117,7 +100,7 @@ public class RunTests : IDisposable {
 		string screen = s.Do("tap UI/Item_select/Boost", "tap UI/Item_select/StartBtn", "wait 1", "show");
 		Assert.Equal(1, prepared);
 		Assert.Contains("view Resume", screen);
-		Assert.Contains(Label("3", "Count"), screen);
+		Assert.Contains(Session.Label("3", "Count"), screen);
 		Assert.Equal(GameController.gameState.pause, GameController.GetCurrentGameState());
 		Assert.Equal(4, User().Life);
 		Assert.Equal(1200, User().Gold);
@@ -133,9 +116,9 @@ public class RunTests : IDisposable {
 		screen = s.Do("wait 2", "tap UI/In_game/PauseBtn", "show");
 		Assert.True(Info.getTotalDistance() > distance + 10);
 		Assert.InRange(Runner.transform.position.z - GameController.GetInstance().chaser.transform.position.z, 0f, 3f);
-		Assert.Contains(Label(Info.getTotalDistance() + " m", "Distance"), screen);
+		Assert.Contains(Session.Label(Info.getTotalDistance() + " m", "Distance"), screen);
 		Assert.True(Info.getGameScore() > 0);
-		Assert.Contains(Label(Info.getGameScore().ToString("N0"), "Score"), screen);
+		Assert.Contains(Session.Label(Info.getGameScore().ToString("N0"), "Score"), screen);
 	}
 
 	// J08, J09, J12: tilt moves the runner aside, the up and down arrows jump and slide (past the
@@ -155,7 +138,7 @@ public class RunTests : IDisposable {
 		Assert.Equal(PlayerController.playerAction.running, Runner.currentAction);
 		string screen = s.Do("tap UI/In_game/PauseBtn", "show");
 		Assert.True(Info.getGameGold() > 0);
-		Assert.Contains(Label(Info.getGameGold().ToString("N0"), "Coins"), screen);
+		Assert.Contains(Session.Label(Info.getGameGold().ToString("N0"), "Coins"), screen);
 		Assert.Contains("slider UI/In_game/MissionBar = " + ValrelioStageInfoController.GetInstance().missionProgress().ToString("0.##", System.Globalization.CultureInfo.InvariantCulture), screen);
 	}
 
@@ -249,7 +232,7 @@ public class RunTests : IDisposable {
 		Start(s);
 		string screen = s.Do("wait 11", "show");
 		Assert.Contains("view Resurrect", screen);
-		Assert.Contains(Label(PriceController.Res().gems.ToString(), "Label"), screen);
+		Assert.Contains(Session.Label(PriceController.Res().gems.ToString(), "Label"), screen);
 		Assert.Equal(PlayerController.playerAction.dead, Runner.currentAction);
 
 		s.Do("tap UI/Resurrect/YesBtn");
@@ -276,9 +259,9 @@ public class RunTests : IDisposable {
 		string screen = s.Do("show");
 		int gold = Info.getTotalGold(), experience = Info.getTotalExperience();
 		Assert.True(gold > 0 && experience > 0);
-		Assert.Contains(Label(Info.getTotalDistance() + "m", "Distance"), screen);
-		Assert.Contains(Label(Info.getTotalScore().ToString("N0"), "Total"), screen);
-		Assert.Contains(Label(experience + "(0%)\\n" + gold + "(1%)", "ExpGold"), screen);
+		Assert.Contains(Session.Label(Info.getTotalDistance() + "m", "Distance"), screen);
+		Assert.Contains(Session.Label(Info.getTotalScore().ToString("N0"), "Total"), screen);
+		Assert.Contains(Session.Label(experience + "(0%)\\n" + gold + "(1%)", "ExpGold"), screen);
 		Assert.Equal(2000 + gold, User().Gold);
 		string[] saved = PlayerPrefs.GetString("User").Split(';');
 		Assert.Equal((2000 + gold) + "", saved[0]);
@@ -299,17 +282,17 @@ public class RunTests : IDisposable {
 		string screen = s.Do("tap UI/Result/TitleBtn", "wait 2", "show");
 		Assert.Equal(GameController.gameState.menu, GameController.GetCurrentGameState());
 		Assert.Contains("view stack [Title_Main, Lvl_popup]", screen);
-		Assert.Contains(Label("1000", "Gold"), screen);
+		Assert.Contains(Session.Label("1000", "Gold"), screen);
 		Assert.Single(ends);
 		Assert.Equal(0, Info.getTotalDistance());
-		Assert.Contains(Label("2", "Level"), s.Do("tap UI/Lvl_popup/OkBtn", "wait 1", "show"));
-		Assert.Contains(Label(gold.ToString("N0"), "Gold"), s.Do("show"));
+		Assert.Contains(Session.Label("2", "Level"), s.Do("tap UI/Lvl_popup/OkBtn", "wait 1", "show"));
+		Assert.Contains(Session.Label(gold.ToString("N0"), "Gold"), s.Do("show"));
 
 		s = s.Restart();
 		s.Login();
 		screen = s.Do("show");
-		Assert.Contains(Label("2", "Level"), screen);
-		Assert.Contains(Label(gold.ToString("N0"), "Gold"), screen);
+		Assert.Contains(Session.Label("2", "Level"), screen);
+		Assert.Contains(Session.Label(gold.ToString("N0"), "Gold"), screen);
 	}
 
 	// J04, J25: a guest login sets the Guest mode; stage 1 plays the tutorial's phases and hints, and
@@ -327,7 +310,7 @@ public class RunTests : IDisposable {
 		Start(s);
 		Assert.Equal(GameMode.Tutorial, GameController.GetInstance().mode);
 		Assert.True(Steer(s, () => TutorialController.Instance.CurrentPhase == TutorialController.Phase.Jump));
-		Assert.Contains(Label(Localization.instance.Get("tutorial_jump"), "Text"), s.Do("show"));
+		Assert.Contains(Session.Label(Localization.instance.Get("tutorial_jump"), "Text"), s.Do("show"));
 
 		Assert.True(Steer(s, () => On(UIViewType.Result)));
 		Assert.Equal(new[] { TutorialController.Phase.Tilt, TutorialController.Phase.Jump, TutorialController.Phase.Slide, TutorialController.Phase.Turn }, phases);
@@ -354,7 +337,7 @@ public class RunTests : IDisposable {
 		Assert.True(Info.canUseWin() && bonus.BoostStart == 500 && bonus.Experience >= 0.2f && bonus.GameScore >= 0.1f);
 
 		s = At(2, User(500, 5));
-		Assert.Contains(Label("Not enough coins!", "Text"), s.Do("tap UI/Item_select/Boost", "tap UI/Item_select/StartBtn", "wait 1", "show"));
+		Assert.Contains(Session.Label("Not enough coins!", "Text"), s.Do("tap UI/Item_select/Boost", "tap UI/Item_select/StartBtn", "wait 1", "show"));
 		Assert.Equal(5, User().Life);
 		Assert.Equal(500, User().Gold);
 		Assert.Null(Runner);
@@ -367,7 +350,7 @@ public class RunTests : IDisposable {
 		Session s = At(2);
 		Start(s);
 		s.Do("wait 11");
-		Assert.Contains(Label("Not enough gems!", "Text"), s.Do("tap UI/Resurrect/YesBtn", "wait 1", "show"));
+		Assert.Contains(Session.Label("Not enough gems!", "Text"), s.Do("tap UI/Resurrect/YesBtn", "wait 1", "show"));
 		Assert.Equal(5, User().Gem);
 		Assert.Equal(PlayerController.playerAction.dead, Runner.currentAction);
 		Assert.Contains("view Gem", s.Do("tap UI/Dialog/OkBtn", "wait 1", "show"));

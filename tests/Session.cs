@@ -37,6 +37,24 @@ public class Session {
 		}
 	}
 
+	/// <summary>A start on saved data: PlayerPrefs keys and values in pairs, as the file keeps them.</summary>
+	public static Session WithPrefs(params string[] keysAndValues) {
+		string file = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+		string text = "";
+		for(int i = 0; i + 1 < keysAndValues.Length; i += 2) {
+			if(keysAndValues[i + 1] != null) {
+				text += keysAndValues[i] + "\t" + keysAndValues[i + 1] + "\n";
+			}
+		}
+		File.WriteAllText(file, text);
+		return new Session(file);
+	}
+
+	/// <summary>A label as `show` prints it.</summary>
+	public static string Label(string text, string name) {
+		return "label \"" + text + "\"  (" + name + ")";
+	}
+
 	/// <summary>Runs each command as typed into the host and returns what it printed.</summary>
 	public string Do(params string[] commands) {
 		StringWriter output = new StringWriter();
@@ -55,5 +73,24 @@ public class Session {
 	public Session Restart() {
 		Application.Quit();
 		return new Session(prefsFile);
+	}
+}
+
+/// <summary>
+/// Tests that also fail on a script exception, which the engine prints to the console as Unity's
+/// does.
+/// </summary>
+public abstract class NoScriptException : IDisposable {
+
+	readonly StringWriter console = new StringWriter();
+	readonly TextWriter stderr = Console.Error;
+
+	protected NoScriptException() {
+		Console.SetError(console);
+	}
+
+	public void Dispose() {
+		Console.SetError(stderr);
+		Assert.DoesNotContain("Exception", console.ToString());
 	}
 }
