@@ -68,18 +68,17 @@ public class UserController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unix time in whole seconds (UTC).
+	/// Unix time in whole seconds, through TimeController's conversion.
 	/// </summary>
 	public static double getCurrentTime() {
-		return Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
+		return Math.Floor(TimeController.ConvertToTimestamp(DateTime.Now));
 	}
 
 	/// <summary>
 	/// True when the Unix time falls on today's local date.
 	/// </summary>
 	public static bool isTodayTime(double time) {
-		DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(time).ToLocalTime();
-		return dt.Date == DateTime.Now.Date;
+		return TimeController.UnixTimeStampToDateTime(time).Date == DateTime.Today;
 	}
 
 	public int Gold {
