@@ -28,11 +28,6 @@ public class UIButtonColor : UIWidgetContainer {
 		}
 	}
 
-	/// <summary>Whether it currently shows the enabled colour (the last UpdateColor).</summary>
-	public bool looksEnabled {
-		get { return mLooksEnabled; }
-	}
-
 	void Init () {
 		if(mInitDone) {
 			return;
@@ -63,13 +58,10 @@ public class UIButtonColor : UIWidgetContainer {
 }
 
 /// <summary>
-/// A button: a click (OnClick, sent to its object) runs onClick while it is enabled, with
-/// UIButton.current set to it during the call. Enabled means the component is enabled and its
-/// Collider, if any, too.
+/// A button: a click (OnClick, sent to its object) runs onClick while it is enabled. Enabled means
+/// the component is enabled and its Collider, if any, too.
 /// </summary>
 public class UIButton : UIButtonColor {
-
-	public static UIButton current;
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
@@ -97,14 +89,7 @@ public class UIButton : UIButtonColor {
 		if(!isEnabled) {
 			return;
 		}
-		UIButton previous = current;
-		current = this;
-		try {
-			EventDelegate.Execute(onClick);
-		}
-		finally {
-			current = previous;
-		}
+		EventDelegate.Execute(onClick);
 	}
 }
 

@@ -207,11 +207,6 @@ public abstract class UIItemSlot : MonoBehaviour {
 
 	string mEmptyText;
 
-	/// <summary>The item in hand between two clicks, if any.</summary>
-	public static InvGameItem draggedItem {
-		get { return mDraggedItem; }
-	}
-
 	protected abstract InvGameItem observedItem { get; }
 
 	protected abstract InvGameItem Replace (InvGameItem item);

@@ -97,11 +97,6 @@ public abstract class UITweener : MonoBehaviour {
 	bool mStarted = false;
 	float mDelayLeft = 0f;
 
-	/// <summary>0 at the "from" end, 1 at the "to" end.</summary>
-	public float tweenFactor {
-		get { return mFactor; }
-	}
-
 	public Direction direction {
 		get { return mDirection < 0f ? Direction.Reverse : Direction.Forward; }
 	}
@@ -161,10 +156,6 @@ public abstract class UITweener : MonoBehaviour {
 
 	public void PlayForward () {
 		Play(true);
-	}
-
-	public void PlayReverse () {
-		Play(false);
 	}
 
 	/// <summary>
