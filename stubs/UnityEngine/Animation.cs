@@ -110,11 +110,6 @@ namespace UnityEngine {
 			}
 		}
 
-		public bool IsPlaying (string name) {
-			AnimationState s = this[name];
-			return s != null && s.enabled;
-		}
-
 		public bool Play () {
 			if (clip == null) return false;
 			if (this[clip.name] == null) AddClip(clip, clip.name);
