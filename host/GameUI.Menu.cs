@@ -7,7 +7,7 @@ public static partial class GameUI {
 	static readonly string[] csIds = { "cs_wing", "cs_bst", "cs_gold", "cs_exp", "cs_s", "cs_color", "cs_pu", "cs_all" };
 	static readonly string[] csNames = { "Wing", "Boost", "Gold", "Exp", "Score", "Color", "Powerup", "AllInOne" };
 
-	/// <summary>UI/Title_Main: the main menu (MainViewController) with the top bar.</summary>
+	/// <summary>UI/Title_Main: the main menu (MainViewController) with the top bar; OptionBtn (to_option, also Menu).</summary>
 	static void TitleMain(GameObject uiRoot) {
 		GameObject panel = Open(uiRoot, "Title_Main");
 		MainViewController main = panel.AddComponent<MainViewController>();
@@ -36,7 +36,7 @@ public static partial class GameUI {
 		Btn(panel, "GemsBtn", MenuBtnType.to_gems);
 		Btn(panel, "CoinsBtn", MenuBtnType.to_coins);
 		Btn(panel, "EnergyBtn", MenuBtnType.to_energy);
-		Btn(panel, "OptionBtn", MenuBtnType.to_option);
+		Btn(panel, "OptionBtn", MenuBtnType.to_option).isMenuBtn = true;
 		Btn(panel, "GuestLoginBtn", MenuBtnType.guest_login);
 
 		Close(panel, UIViewType.Title_Main);

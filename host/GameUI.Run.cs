@@ -10,7 +10,7 @@ public static partial class GameUI {
 
 	/// <summary>
 	/// UI/In_game: the HUD, open while the view group is Playing (states playing and pause);
-	/// PauseBtn (game_pause, also Escape), BoostBtn (game_boost), WingsBtn (game_wings).
+	/// PauseBtn (game_pause, also Escape and Menu), BoostBtn (game_boost), WingsBtn (game_wings).
 	/// </summary>
 	static void InGame(GameObject uiRoot) {
 		GameObject panel = Open(uiRoot, "In_game");
@@ -57,6 +57,7 @@ public static partial class GameUI {
 
 		MenuBtn pause = Btn(panel, "PauseBtn", MenuBtnType.game_pause);
 		pause.isBackBtn = true;
+		pause.isMenuBtn = true;
 		Btn(panel, "BoostBtn", MenuBtnType.game_boost);
 		Btn(panel, "WingsBtn", MenuBtnType.game_wings);
 		Close(panel, UIViewType.Playing, UIViewType.In_game);

@@ -45,7 +45,7 @@ public static partial class GameUI {
 		ch.priceIcon = Make.Sprite(ch.price2Btn.gameObject, "Icon");
 		ch.price2Label = Make.Label(ch.price2Btn.gameObject, "Price");
 
-		Btn(panel, "LevelUpBtn", MenuBtnType.lv_char);
+		ch.lvBtn = Btn(panel, "LevelUpBtn", MenuBtnType.lv_char);
 		Back(panel);
 		Close(panel, UIViewType.Character);
 	}

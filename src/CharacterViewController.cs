@@ -25,6 +25,8 @@ public class CharacterViewController : MonoBehaviour {
 	public UILabel price2Label;
 	public UISprite priceIcon;
 	
+	public MenuBtn lvBtn;
+	
 	private int _currentCharNum;
 	public int maxCharNum = 7;
 	
@@ -162,6 +164,7 @@ public class CharacterViewController : MonoBehaviour {
 		price2Btn.gameObject.SetActive(role.IsLocked);
 		price2Btn.type = MenuBtnType.unlock_char;
 		price2Btn.parameter = i;
+		lvBtn.parameter = i;
 		
 		// A positive gem price takes precedence; otherwise the gold price is shown, even when it
 		// is zero.

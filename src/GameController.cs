@@ -250,13 +250,24 @@ public class GameController : MonoBehaviour {
 				_player.startBoost(metres / (GlobalSettings.GetInstance().playerBoostingSpeed * GlobalSettings.GetInstance().roadDistancePerCell));
 			}
 		} else if (id == "wing") {
-			PriceSingle price = PriceController.CS(Values.CS_TYPE.Wing);
-			if (!info.canUseWin() && PriceController.Instance.Buyable(price, true)) {
-				StartCoroutine(PriceController.Instance.Buy(price));
-				info.setConsumables(Values.CS_TYPE.Wing);
-				if (OnWingBought != null) {
-					OnWingBought();
-				}
+			if (!info.canUseWin()) {
+				StartCoroutine(buyWing());
+			}
+		}
+	}
+
+	/// <summary>
+	/// The Wing dialog pauses the run; the wing is paid for and worn only on yes with the gold
+	/// there, and the run goes on from the Pause view.
+	/// </summary>
+	IEnumerator buyWing () {
+		PriceSingle price = PriceController.CS(Values.CS_TYPE.Wing);
+		yield return StartCoroutine(MenuController.GetInstance().ShowConfirmDialog(string.Empty, price.gold.ToString(), Localization.instance.Get("Cancel").ToUpper(), Localization.instance.Get("Wing"), UIViewType.Wing));
+		if (MenuController.GetInstance().confirmResponse && PriceController.Instance.Buyable(price, true)) {
+			StartCoroutine(PriceController.Instance.Buy(price));
+			GameInfoController.GetInstance().setConsumables(Values.CS_TYPE.Wing);
+			if (OnWingBought != null) {
+				OnWingBought();
 			}
 		}
 	}

@@ -37,18 +37,21 @@ public class MenuJobsTests : NoScriptException {
 	}
 
 
-	// J21: a role unlocked with gems, selected and levelled with gold; all of it saved.
+	// J21: a role unlocked with gems, levelled with gold on its page while another is selected,
+	// then selected; all of it saved.
 	[Fact]
-	public void CharacterUnlockedSelectedAndLevelledStaysAfterARestart() {
+	public void CharacterUnlockedLevelledAndSelectedStaysAfterARestart() {
 		Session s = With("User", User(50000, 100));
 		s.Do("tap UI/Title_Main/CharacterBtn", "wait 1", "tap UI/Character/NextBtn", "tap UI/Character/NextBtn", "tap UI/Character/NextBtn");
 		string screen = s.Do("tap UI/Character/UnlockBtn", "wait 1", "show");
 		Assert.Contains(Session.Label("70", "Gems"), screen);
 		Assert.Contains("UI/Character/SelectBtn  select_char 4", screen);
-		Assert.Contains(Session.Label("Selected", "Label"), s.Do("tap UI/Character/SelectBtn", "wait 1", "show"));
 		screen = s.Do("tap UI/Character/LevelUpBtn", "wait 1", "show");
 		Assert.Contains(Session.Label("49,000", "Gold"), screen);
 		Assert.Contains(Session.Label("Gold +7%", "Skill"), screen);
+		Assert.Contains(Session.Label("Select", "Label"), screen);
+		Assert.Equal(0, RolesController.getInstance().CurrentRoleIndex);
+		Assert.Contains(Session.Label("Selected", "Label"), s.Do("tap UI/Character/SelectBtn", "wait 1", "show"));
 
 		s = s.Restart();
 		s.Login();

@@ -54,6 +54,16 @@ public class MenuTests {
 		Assert.DoesNotContain("view Option", screen);
 	}
 
+	// J02: the Menu key presses the main menu's OptionBtn; on any other top view it does nothing.
+	[Fact]
+	public void MenuKeyOpensOptionOnlyOnTheMainMenu() {
+		Session s = new Session();
+		s.Login();
+		Assert.Contains("view stack [Title_Main, Option]", s.Do("key Menu", "wait 0.5", "show"));
+		s.Do("key Escape", "wait 0.5", "tap UI/Title_Main/CharacterBtn", "wait 0.5");
+		Assert.Contains("view stack [Title_Main, Character]", s.Do("key Menu", "wait 0.5", "show"));
+	}
+
 	// A view type is on the stack at most once.
 	[Fact]
 	public void OpeningAnOpenViewAgainAddsNothing() {

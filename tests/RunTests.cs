@@ -166,8 +166,8 @@ public class RunTests : NoScriptException {
 		Assert.True(Runner.isBoosting);
 	}
 
-	// J11: the start dash only between 10 and 50 m, once; a wing bought in the run revives the
-	// runner at the next death instead of the resurrect dialog.
+	// J11: the start dash only between 10 and 50 m, once; a wing bought in the run through its
+	// dialog (no pays nothing) revives the runner at the next death instead of the resurrect dialog.
 	[Fact]
 	public void StartDashAndABoughtWing() {
 		Session s = At(2, User(3000, 5));
@@ -180,11 +180,18 @@ public class RunTests : NoScriptException {
 
 		s = At(2, User(3000, 5));
 		Start(s);
-		s.Do("tap UI/In_game/WingsBtn");
+		string screen = s.Do("tap UI/In_game/WingsBtn", "show");
+		Assert.Contains("view Wing", screen);
+		Assert.Contains(Session.Label("1000", "Label"), screen);
+		s.Do("tap UI/Wing/NoBtn");
+		Assert.Equal(3000, User().Gold);
+		Assert.False(Info.canUseWin());
+		s.Do("tap UI/Pause/ResumeBtn", "wait 3.5", "tap UI/In_game/WingsBtn", "tap UI/Wing/YesBtn");
 		Assert.Equal(2000, User().Gold);
 		Assert.True(Info.canUseWin());
-		s.Do("tap UI/In_game/WingsBtn");
-		Assert.Equal(2000, User().Gold);
+		s.Do("tap UI/Pause/ResumeBtn", "wait 3.5", "tap UI/In_game/WingsBtn");
+		Assert.False(On(UIViewType.Wing));
+		Assert.True(Runner.angelWings.activeSelf);
 		s.Do("wait 9");
 		Assert.Equal(PlayerController.playerAction.dying, Runner.currentAction);
 		s.Do("wait 4");
@@ -193,8 +200,8 @@ public class RunTests : NoScriptException {
 		Assert.False(On(UIViewType.Resurrect));
 	}
 
-	// J13: pause stops the run, resume counts down and goes on, restart starts the stage again for
-	// a heart, quit ends the run on the result.
+	// J13: pause (its button, or the Menu key) stops the run, resume counts down and goes on,
+	// restart starts the stage again for a heart, quit ends the run on the result.
 	[Fact]
 	public void PauseResumeRestartAndQuit() {
 		Session s = At(2);
@@ -213,7 +220,7 @@ public class RunTests : NoScriptException {
 		Assert.Equal(GameController.gameState.playing, GameController.GetCurrentGameState());
 		Assert.True(Info.distance > distance);
 
-		s.Do("tap UI/In_game/PauseBtn", "tap UI/Pause/RestartBtn", "wait 1");
+		s.Do("key Menu", "tap UI/Pause/RestartBtn", "wait 1");
 		Assert.Equal(3, User().Life);
 		Assert.Equal(0, Info.getTotalDistance());
 		Assert.True(GameController.GetInstance().chaser.transform.position.z < 0f);
