@@ -7,7 +7,10 @@ public static partial class GameUI {
 	static readonly string[] csIds = { "cs_wing", "cs_bst", "cs_gold", "cs_exp", "cs_s", "cs_color", "cs_pu", "cs_all" };
 	static readonly string[] csNames = { "Wing", "Boost", "Gold", "Exp", "Score", "Color", "Powerup", "AllInOne" };
 
-	/// <summary>UI/Title_Main: the main menu (MainViewController) with the top bar; OptionBtn (to_option, also Menu).</summary>
+	/// <summary>
+	/// UI/Title_Main: the main menu (MainViewController) with the top bar; OptionBtn (to_option,
+	/// also Menu).
+	/// </summary>
 	static void TitleMain(GameObject uiRoot) {
 		GameObject panel = Open(uiRoot, "Title_Main");
 		MainViewController main = panel.AddComponent<MainViewController>();
