@@ -277,16 +277,16 @@ public class CameraController : MonoBehaviour
 		if(enabledDolly)
 		{
 			dollyTimer += Time.fixedDeltaTime;
-			dollyTimer = Mathf.Clamp(dollyTimer, 0f, dollyTime);
+			dollyTimer = Mathf.Clamp(dollyTimer, 0f, pendingStartDolly ? startDollyTime : dollyTime);
 
 			// FOV = default + (target - default) * curve(t / duration). With default 60, dollyFOV
 			// 75 and the curve at 0.5, the result is 67.5. The start dolly uses its own curve, FOV
 			// and duration.
 			GetComponent<Camera>().fieldOfView = defaultFOV + ((pendingStartDolly ? startDollyFOV : dollyFOV) - defaultFOV) * (pendingStartDolly ? startDollyCurve : dollyCurve).Evaluate(dollyTimer / (pendingStartDolly ? startDollyTime : dollyTime));
 
-			// The timer is clamped to dollyTime, so the exact equality test succeeds once it
-			// saturates. The start dolly ends on startDollyTime instead.
-			if((pendingStartDolly && dollyTimer >= startDollyTime) || dollyTimer == dollyTime)
+			// The timer is clamped to the running dolly's duration, so the exact equality test
+			// succeeds once it saturates. The start dolly ends on startDollyTime instead.
+			if(pendingStartDolly ? dollyTimer >= startDollyTime : dollyTimer == dollyTime)
 			{
 				dollyTimer = 0f;
 				

@@ -74,11 +74,13 @@ public class CoinController : MonoBehaviour
 
 	public void init(RoadCell cell) {
 		// The authored position is captured only on the first init, so reused coins return to
-		// their prefab spot and not to a raised height.
+		// their prefab spot and not to a raised height; the z follows the cell, which
+		// CoinSetController has just set.
 		if (!inited) {
 			_originalPos = transform.localPosition;
 			inited = true;
 		}
+		_originalPos.z = transform.localPosition.z;
 
         _belongedTo = cell;
 		attracted = false;
@@ -153,7 +155,7 @@ public class CoinController : MonoBehaviour
 				if(attracted){
 					// Attracted coins are collected only closer in, but may also be collected when
 					// their next step would overshoot the player.
-					collectDistance *= 0.75f;
+					collectDistance = (magnetActive ? magnetCollectDistance : orgCollectDistance) * 0.75f;
 					currentVelocity += acceleration;
 					Vector3 prev = transform.position;
 					// Speed grows by 0.01 on each player update, so a pulled coin speeds up

@@ -39,8 +39,7 @@ public class DrawEquipmentsViewController : MonoBehaviour {
 	void setElements()
 	{
 		nrmPrice.text = ""+PriceController.NormalDraw().gold;
-		// This label shows the gem amount of the coin premium draw price.
-		prePrice.text = ""+PriceController.PremiumDraw_coin().gems;
+		prePrice.text = ""+PriceController.PremiumDraw_coin().gold;
 		prePrice_gem.text = ""+PriceController.PremiumDraw_gem().gems;
 	}
 }

@@ -7,15 +7,20 @@ public class EnergyViewController : MonoBehaviour {
 	
 	void Awake ()
 	{
-		// This anonymous handler can't be removed, so the static event keeps a reference to this
-		// object after it is destroyed.
-		MenuController.OnViewAdded += type =>
+		MenuController.OnViewAdded += ev_viewAdded;
+	}
+	
+	void OnDestroy ()
+	{
+		MenuController.OnViewAdded -= ev_viewAdded;
+	}
+	
+	void ev_viewAdded (UIViewType type)
+	{
+		if(type == UIViewType.Energy)
 		{
-			if(type == UIViewType.Energy)
-			{
-				setElements();
-			}
-		};
+			setElements();
+		}
 	}
 	
 	void setElements()

@@ -252,34 +252,33 @@ public class GiftController : MonoBehaviour
     }
 
     /// <summary>
-    /// Each GiftType case passes a specific Values.CS_TYPE, and these pairings do not follow the
-    /// case names. Change the two sides together, and keep getGiftSpriteName and getGiftName
-    /// consistent with them.
+    /// Each consumable GiftType case passes the Values.CS_TYPE of the same name. Keep
+    /// getGiftSpriteName and getGiftName consistent with them.
     /// </summary>
     void receiveAndSaveGift()
     {
         switch (drawGiftType)
         {
             case GiftType.Cs_Wing:
-                UserController.getInstance().addConsumable(Values.CS_TYPE.Boost,1);
+                UserController.getInstance().addConsumable(Values.CS_TYPE.Wing,1);
                 break;
             case GiftType.Cs_Boost:
-                UserController.getInstance().addConsumable(Values.CS_TYPE.Color, 1);
+                UserController.getInstance().addConsumable(Values.CS_TYPE.Boost, 1);
                 break;
             case GiftType.Cs_Gold:
-                UserController.getInstance().addConsumable(Values.CS_TYPE.Exp, 1);
-                break;
-            case GiftType.Cs_Exp:
                 UserController.getInstance().addConsumable(Values.CS_TYPE.Gold, 1);
                 break;
-            case GiftType.Cs_Score:
-                UserController.getInstance().addConsumable(Values.CS_TYPE.Powerup, 1);
+            case GiftType.Cs_Exp:
+                UserController.getInstance().addConsumable(Values.CS_TYPE.Exp, 1);
                 break;
-            case GiftType.Cs_Color:
+            case GiftType.Cs_Score:
                 UserController.getInstance().addConsumable(Values.CS_TYPE.Score, 1);
                 break;
+            case GiftType.Cs_Color:
+                UserController.getInstance().addConsumable(Values.CS_TYPE.Color, 1);
+                break;
             case GiftType.Cs_Powerup:
-                UserController.getInstance().addConsumable(Values.CS_TYPE.Wing, 1);
+                UserController.getInstance().addConsumable(Values.CS_TYPE.Powerup, 1);
                 break;
             case GiftType.Gold_1000:
                 UserController.getInstance().addGold(1000);

@@ -93,7 +93,7 @@ public class MainViewController : MonoBehaviour {
 			pendUpdateElements = false;
 		}
 		// The life timer updates every second and mail count every second after a one-second
-		// delay; only the timer is cancelled in OnDisable.
+		// delay; both are cancelled in OnDisable.
 		InvokeRepeating("SetEnergyLabel", 0, 1);
 		InvokeRepeating("refreshMessages", 1f, 1f);
 		
@@ -104,7 +104,7 @@ public class MainViewController : MonoBehaviour {
 	void OnDisable() {
 		CancelInvoke("SetEnergyLabel");
 		StopCoroutine("refreshRanking");
-		StopCoroutine("refreshMessages");
+		CancelInvoke("refreshMessages");
 	}
 	
 	void SetEnergyLabel() {
@@ -185,10 +185,11 @@ public class MainViewController : MonoBehaviour {
 
 			RankingListItem item_t = item.GetComponent<RankingListItem>();
 			item_t.updataItem(i);	
+			item.SetActive(true);
+			// Skips past the self row slot, so only a filled self row stays shown.
+			i++;
 		}
 
-		// Skips past the self row slot, so it is not hidden even when no self row was filled.
-		i++;
 		for(; i < itemList.Count; i++)
 		{
 			itemList[i].SetActive(false);

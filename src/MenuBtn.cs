@@ -44,14 +44,14 @@ public class MenuBtn : MonoBehaviour {
 	[ContextMenu("refresh parameter from inspector")]
 	void getParameterFromInspector() {
 		if(hasParameterFromInspector) {
-			// Parses the inspector string by its declared type. Malformed text throws here, inside
-			// Awake.
+			// Parses the inspector string by its declared type, a float with a point whatever the
+			// locale. Malformed text throws here, inside Awake.
 			switch(parameterFromInspectorType) {
 			case MenuBtnPrmType._bool:
 				parameter = bool.Parse(parameterFromInspector);
 				break;
 			case MenuBtnPrmType._float:
-				parameter = float.Parse(parameterFromInspector);
+				parameter = float.Parse(parameterFromInspector, System.Globalization.CultureInfo.InvariantCulture);
 				break;
 			case MenuBtnPrmType._int:
 				parameter = int.Parse(parameterFromInspector);

@@ -129,30 +129,32 @@ public class MenuController : MonoBehaviour
 	private void addListeners() {
 		GameController.OnGameStateChanged += HandleGameControllerOnGameStateChanged;
 
-		// When a popup finishes closing, the next queued popup reuses the top slot of the stack
-		// instead of being pushed again. The text and title queues are always added to and removed
-		// from together, so index 0 of both belongs to the same popup.
-		UIViewComponent.OnTransitionFinished_off += (obj)=> {
-			if(obj == UIViewType.Popup || obj == UIViewType.Lvl_popup) {
-				if(pendingPopupText.Count > 0) {
-					popupText = pendingPopupText[0];
-					pendingPopupText.RemoveAt(0);
-
-					popupTitle = pendingPopupTitle[0];
-					pendingPopupTitle.RemoveAt(0);
-
-					// Overwrites the top entry, so it assumes the stack is not empty when a popup
-					// transition ends.
-					ownedViews[ownedViews.Count - 1] = UIViewType.Popup;
-
-					if(OnViewOpened != null) {
-						OnViewOpened(UIViewType.Popup);
-					}
-				}
-			}
-		};
+		UIViewComponent.OnTransitionFinished_off += onTransitionFinished_off;
 
 		MenuBtn.OnMenuBtn += onMenuBtn;
+	}
+
+	// When a popup finishes closing, the next queued popup reuses the top slot of the stack
+	// instead of being pushed again. The text and title queues are always added to and removed
+	// from together, so index 0 of both belongs to the same popup.
+	void onTransitionFinished_off(UIViewType obj) {
+		if(obj == UIViewType.Popup || obj == UIViewType.Lvl_popup) {
+			if(pendingPopupText.Count > 0) {
+				popupText = pendingPopupText[0];
+				pendingPopupText.RemoveAt(0);
+
+				popupTitle = pendingPopupTitle[0];
+				pendingPopupTitle.RemoveAt(0);
+
+				// Overwrites the top entry, so it assumes the stack is not empty when a popup
+				// transition ends.
+				ownedViews[ownedViews.Count - 1] = UIViewType.Popup;
+
+				if(OnViewOpened != null) {
+					OnViewOpened(UIViewType.Popup);
+				}
+			}
+		}
 	}
 
 	void HandleGameControllerOnGameStateChanged (GameController.gameState oldState, GameController.gameState currentState)
@@ -189,6 +191,9 @@ public class MenuController : MonoBehaviour
 
 	private void removeListeners() {
 		GameController.OnGameStateChanged -= HandleGameControllerOnGameStateChanged;
+		UIViewComponent.OnTransitionFinished_off -= onTransitionFinished_off;
+		MenuBtn.OnMenuBtn -= onMenuBtn;
+		OnBeforeSceneLoad.Activate -= OnBeforeLevelWasLoaded;
 	}
 
 	/// <summary>
@@ -462,6 +467,7 @@ public class MenuController : MonoBehaviour
 			break;
 
 		case MenuBtnType.more_apps:
+			onMoreGame();
 			break;
 
 		case MenuBtnType.offer:

@@ -395,7 +395,7 @@ public class PlayerController : MonoBehaviour
 				GameInfoController.GetInstance().resurrect(true);
 				resurrectWithWing();
 			}
-			if (_deathTimeOut <= 0f) {
+			else if (_deathTimeOut <= 0f) {
 				currentAction = playerAction.dead;
 				raiseEvent(playerEventType.playerDied, this);
 			}
@@ -442,12 +442,13 @@ public class PlayerController : MonoBehaviour
 		if (!isRenderCharacter) {
 			GetComponent<Animation>().enabled = (GameController.GetCurrentGameState() == GameController.gameState.playing);
 		}
-	    // A run clip at full weight that has finished one loop is swapped for a freshly chosen run
-	    // clip.
+	    // A run clip at full weight that has finished one loop is wound back a loop and swapped for
+	    // a freshly chosen run clip, once a loop.
 	    for (int i = 0; i < clipsRun.Count; i++)
 	    {
 	        if (GetComponent<Animation>()[clipsRun[i].name].weight == 1 && GetComponent<Animation>()[clipsRun[i].name].normalizedTime >= 1)
 	        {
+	            GetComponent<Animation>()[clipsRun[i].name].normalizedTime -= 1;
 	            playRandomRunAnimation();
                 break; 
 	        }
@@ -648,6 +649,7 @@ public class PlayerController : MonoBehaviour
 		this._magnetActive = false;
 		this._isBoosting = false;
 		this._angelic = 0;
+		_speedAtDeath = 0;
 		enableWings(false);
 		_turnedThisCell = false;
 	}
@@ -861,7 +863,7 @@ public class PlayerController : MonoBehaviour
 								// The snap also pulls progress back to where the runner's tilt
 								// already matches. Each cell allows at most one snap, because
 								// _turnedThisCell is only cleared on a cell advance.
-								this._cellProgress = (0.3333333f + ((1 / 3f) * normalizedTurnProgress));
+								this._cellProgress = (0.3333333f + ((1 / 3f) * (1 - normalizedTurnProgress)));
 								this._turnedThisCell = true;
 							}
 					}

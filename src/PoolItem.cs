@@ -71,7 +71,7 @@ public abstract class PoolItem : IPoolItem
             Material[] mats = obj.GetComponent<Renderer>().sharedMaterials;
             foreach (Material mat in mats)
             {
-                if (mat.mainTexture != null)
+                if (mat != null && mat.mainTexture != null)
                 {
                     Texture tex = mat.mainTexture;
                     if (tex.name == string.Empty)

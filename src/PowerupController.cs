@@ -47,9 +47,9 @@ public class PowerupController : MonoBehaviour
                     {
                         // Stops easing within 0.01 of the target so the lerp does not creep
                         // forever.
-                        if(Mathf.Abs (transform.localPosition.y - GlobalSettings.GetInstance().flightHeight) > 0.01f)
+                        if(Mathf.Abs (transform.localPosition.y - (GlobalSettings.GetInstance().flightHeight + 0.33f)) > 0.01f)
                         {
-                            transform.localPosition = new Vector3(transform.localPosition.x, Mathf.Lerp (transform.localPosition.y, GlobalSettings.GetInstance().flightHeight, Time.deltaTime * GlobalSettings.GetInstance()._coinFlightLerp), transform.localPosition.z);
+                            transform.localPosition = new Vector3(transform.localPosition.x, Mathf.Lerp (transform.localPosition.y, GlobalSettings.GetInstance().flightHeight + 0.33f, Time.deltaTime * GlobalSettings.GetInstance()._coinFlightLerp), transform.localPosition.z);
                         }                       
                     }
                 }

@@ -91,6 +91,8 @@ public class PowerupsController : MonoBehaviour
     private void Reset()
     {
         _pendingSpawn = false;
+        _pendingSpawnT1 = false;
+        _pendingSpawnT2 = false;
         _spawnTimer = 0.0f;
     }
 

@@ -92,7 +92,7 @@ public class RankingListController : MonoBehaviour
         }
 
         // On the first load of a new day, every bot gains up to 49,999 points and switches to a
-        // random character.
+        // random character; the save marks the day as done.
         if (!UserController.isTodayTime(lastChangeTime))
         {
             foreach (Ranking r in rankingList)
@@ -102,6 +102,7 @@ public class RankingListController : MonoBehaviour
                     addScore(r);
                 }
             }
+            saveData();
         }
         resetSelfNumber();
     }
@@ -191,8 +192,8 @@ public class RankingListController : MonoBehaviour
     }
 
     /// <summary>
-    /// A player ranked past 20 is shown a made-up rank based on the score gap to 20th place. For
-    /// example, a gap of 123,400 points gives rank 100. This assumes a 20th row exists.
+    /// A player ranked past 20 is shown a made-up rank based on the score gap to 20th place, 21 at
+    /// least. For example, a gap of 123,400 points gives rank 100. This assumes a 20th row exists.
     /// </summary>
     void resetSelfNumber()
     {
@@ -201,7 +202,7 @@ public class RankingListController : MonoBehaviour
         if (me.Number > 20)
         {
             Ranking r20 = getRankingByNumber(20);
-            me.Number = (r20.Score - me.Score) / 1234;
+            me.Number = Math.Max(21, (r20.Score - me.Score) / 1234);
         }
     }
 }

@@ -171,6 +171,7 @@ public class RoadController : MonoBehaviour
 
         float zScale = 1.0f;
         RoadCell.CellType nextCellType = RoadCell.CellType.I_Tile;
+        bool fromQueue = queue._creationQueue.Count > 0;
         // Queued sequence items take priority over the level pattern. An item is removed once its
         // quantity reaches zero.
         if (queue._creationQueue.Count > 0)
@@ -256,8 +257,10 @@ public class RoadController : MonoBehaviour
             queue._createdCellsSinceLastCorner = 0;
         }
 
-        // Half tile lengths should be doubled
+        // Half tile lengths should be doubled: a half tile of the level pattern is followed by one
+        // more from the queue, which is not doubled again
         if (_config.doubleHalfTileLength 
+            && !fromQueue
             && RoadCell.IsHalfType(nextCellType))
         {
             queue._creationQueue.Insert(0,
@@ -605,11 +608,11 @@ public class RoadController : MonoBehaviour
             }
             if (TQueueType == CellQueueType.T_1)
             {
-                StartCoroutine(releaseAllCellsInQueueAsync(_TQueue_2));
+                StartCoroutine("releaseAllCellsInQueueAsync", _TQueue_2);
             }
             else
             {
-                StartCoroutine(releaseAllCellsInQueueAsync(_TQueue_1));
+                StartCoroutine("releaseAllCellsInQueueAsync", _TQueue_1);
             }
         }
 
@@ -1280,8 +1283,7 @@ public class RoadController : MonoBehaviour
 
     void releaseAllCells()
     {
-        // Only coroutines started by this same name string are stopped. Coroutines started by
-        // passing the IEnumerator are not matched by it.
+        // Stops the branch releases still running, which are started by this same name string.
         StopCoroutine("releaseAllCellsInQueueAsync");
 
         releaseAllCellsInQueue(_mainQueue);

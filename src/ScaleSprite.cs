@@ -10,7 +10,7 @@ public class ScaleSprite : MonoBehaviour {
 		float h = transform.localScale.y;
 		UISprite[] sprites = GetComponentsInChildren<UISprite> ();
 		foreach (UISprite sprite in sprites) {
-			sprite.transform.position = new Vector3(sprite.transform.position.x * w,sprite.transform.position.y*h,sprite.transform.position.z);
+			sprite.transform.localPosition = new Vector3(sprite.transform.localPosition.x * w,sprite.transform.localPosition.y*h,sprite.transform.localPosition.z);
 			sprite.width = (int)(sprite.width * w);
 			sprite.height = (int)(sprite.height * h);
 		}

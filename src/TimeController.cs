@@ -82,9 +82,8 @@ public class TimeController : MonoBehaviour {
 	}
 	
 	public bool isToday(System.DateTime now) {
-		// Equal only when the value is exactly local midnight today; any other time of today
-		// returns false.
-		if (now == System.DateTime.Today)
+		// Any time of today's local date counts.
+		if (now.Date == System.DateTime.Today)
 			return true;
 		else
 			return false;

@@ -297,8 +297,8 @@ public class TutorialViewController : MonoBehaviour {
     }
 
     [ContextMenu("play turn tutor")]
-    void PlayTurnTutor(bool isLeft = true) {
-        StartCoroutine(_playTurnTutor(isLeft));
+    void PlayTurnTutor() {
+        StartCoroutine(_playTurnTutor(true));
     }
 
     IEnumerator _playTurnTutor(bool isLeft) {

@@ -254,6 +254,14 @@ public class UIViewComponent : MonoBehaviour {
 			_onTweensOngoingState[tempKey] = true;
 		}
 
+		// With no on tweens, scrolling comes back at once.
+		if(onTweens.Length == 0) {
+			for(int i=0; i<dragCameras.Count; i++) {
+				dragCameras[i].momentumAmount = momentumValues[i];
+				dragCameras[i].enabled = true;
+			}
+		}
+
 		// With nothing to animate, the open counts as finished at once.
 		if(onPlayTween == null && onTweens.Length == 0) {
 			foreach (UIViewType viewComponent in belongsView) {
@@ -311,7 +319,7 @@ public class UIViewComponent : MonoBehaviour {
 			offPlayTween.onFinished.Add(closeDelegate);
 			offPlayTween.Play(true);
 		}
-		else if(isOffPlayTweenReverse) {
+		else if(isOffPlayTweenReverse && onPlayTween != null) {
 			// With no offPlayTween, the close plays onPlayTween backwards instead.
 			if(closeReverseDelegate == null) {
 				closeReverseDelegate = new EventDelegate( delegate () {

@@ -24,8 +24,7 @@ public class Session {
 
 	/// <summary>
 	/// A new process starts with no listeners: drops the static events' handlers that the ended
-	/// objects left behind (MenuController never unsubscribes from MenuBtn.OnMenuBtn, as it lives
-	/// as long as the program).
+	/// objects left behind.
 	/// </summary>
 	static void ClearStaticEvents() {
 		foreach(Type type in typeof(MenuController).Assembly.GetTypes()) {
