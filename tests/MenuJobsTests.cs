@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -77,8 +78,10 @@ public class MenuJobsTests : NoScriptException {
 	[Fact]
 	public void EquipmentDrawUnlocksAnAttributeAndShowsTheResult() {
 		Session s = With("User", User(2000, 5));
-		string screen = s.Do("tap UI/Title_Main/EquipmentsBtn", "wait 1", "tap UI/Equipments/DrawBtn", "wait 1",
-			"tap UI/Draw_equ/NormalBtn", "wait 1", "show");
+		string screen = s.Do("tap UI/Title_Main/EquipmentsBtn", "wait 1", "tap UI/Equipments/DrawBtn", "wait 1", "show");
+		Assert.Contains("start_draw_equ 1\n  " + Session.Label("20000", "Price"), screen);
+		Assert.Contains("start_draw_equ 2\n  " + Session.Label("30", "Price"), screen);
+		screen = s.Do("tap UI/Draw_equ/NormalBtn", "wait 1", "show");
 		Assert.Contains("view Draw_equ_result", screen);
 		Assert.Matches(" Lv 1\"  \\(Message\\)", screen);
 		s.Do("tap UI/Draw_equ_result/OkBtn", "wait 1", "key Escape", "wait 1");
@@ -196,6 +199,31 @@ public class MenuJobsTests : NoScriptException {
 		}
 		Assert.True(u.Gold > 2000 || u.Gem > 5 || stock > 0);
 		Assert.Equal(50, GiftController.getInstance().TotalGift);
+	}
+
+	// J19 rule: a consumable gift adds one to the stock of the consumable its picture shows.
+	[Fact]
+	public void AConsumableGiftIsTheOnePictured() {
+		Session s = With("Gift", Now(0) + ";0;6000");
+		UnityEngine.Random.InitState(1);
+		string[] pictures = { "Wing", "Sprint", "Money", "EXP_2x", "Score", "Coin", "PowerUp Duration" };
+		HashSet<int> seen = new HashSet<int>();
+		s.Do("tap UI/Title_Main/GiftBtn", "wait 1");
+		for(int draw = 0; draw < 60 && seen.Count < pictures.Length; draw++) {
+			int[] before = new int[pictures.Length];
+			for(int i = 0; i < pictures.Length; i++) {
+				before[i] = UserController.getInstance().getConsumable((Values.CS_TYPE)i);
+			}
+			string picture = Regex.Match(s.Do("tap UI/Gift/DrawBtn", "wait 1", "show"), "sprite ui_booster_(.+)  \\(Picture\\)").Groups[1].Value;
+			s.Do("tap UI/Picture_popup/OkBtn", "wait 1");
+			for(int i = 0; i < pictures.Length; i++) {
+				Assert.Equal(before[i] + (pictures[i] == picture ? 1 : 0), UserController.getInstance().getConsumable((Values.CS_TYPE)i));
+			}
+			if(picture != "") {
+				seen.Add(Array.IndexOf(pictures, picture));
+			}
+		}
+		Assert.Equal(pictures.Length, seen.Count);
 	}
 
 	// J24, J02: the volume sliders reach AudioController and survive a restart; about opens its

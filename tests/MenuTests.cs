@@ -25,6 +25,20 @@ public class MenuTests {
 		}
 	}
 
+	// J20 rule: a player past the twentieth is shown a rank past 20, however close the score.
+	[Fact]
+	public void APlayerPastTheTwentiethIsShownPastTwenty() {
+		string ranking = UserController.getCurrentTime() + ";True#1#6#你#1023000";
+		for(int i = 0; i < 20; i++) {
+			ranking += ";False#1#2#bot" + i + "#" + (1024545 + i);
+		}
+		Session s = Session.WithPrefs("Ranking", ranking);
+		s.Login();
+		Match self = Regex.Match(s.Do("show"), "sprite (\\S+)  \\(RankBadge\\)\\s+label \"(\\d+)\"  \\(Rank\\)\\s+label \"你\"");
+		Assert.Equal("ui_friend_list_no4", self.Groups[1].Value);
+		Assert.Equal("21", self.Groups[2].Value);
+	}
+
 	// J03: the top bar follows UserController.OnDataUpdated.
 	[Fact]
 	public void TopBarFollowsTheUsersGold() {
