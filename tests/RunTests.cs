@@ -16,11 +16,11 @@ public class RunTests : NoScriptException {
 		return gold + ";" + gems + ";5;0;1;" + experience + ";" + stock;
 	}
 
-	/// <summary>Stages 1 and 2 open (and the user's data if given), logged in, on Item_select of the stage.</summary>
+	/// <summary>Stages 1 and 2, or 1 up to the stage, open (and the user's data if given), logged in, on Item_select of the stage.</summary>
 	static Session At(int stage, string user = null) {
 		string[] locks = new string[100];
 		for(int i = 0; i < locks.Length; i++) {
-			locks[i] = i < 2 ? "False" : "True";
+			locks[i] = i < Math.Max(stage, 2) ? "False" : "True";
 		}
 		Session s = Session.WithPrefs("StageLocksState", string.Join(";", locks), "User", user);
 		UnityEngine.Random.InitState(4);
@@ -167,7 +167,8 @@ public class RunTests : NoScriptException {
 	}
 
 	// J11: the start dash only between 10 and 50 m, once; a wing bought in the run through its
-	// dialog (no pays nothing) revives the runner at the next death instead of the resurrect dialog.
+	// dialog (no pays nothing) revives the runner at the next death instead of the resurrect dialog;
+	// a restart after it runs from the stage's start speed again.
 	[Fact]
 	public void StartDashAndABoughtWing() {
 		Session s = At(2, User(3000, 5));
@@ -198,6 +199,9 @@ public class RunTests : NoScriptException {
 		Assert.Equal(PlayerController.playerAction.running, Runner.currentAction);
 		Assert.False(Info.canUseWin());
 		Assert.False(On(UIViewType.Resurrect));
+		s.Do("tap UI/In_game/PauseBtn", "tap UI/Pause/RestartBtn", "wait 7");
+		float start = ValrelioStageInfoController.GetInstance().getCurValrelioStageInfo().mStartSpeed;
+		Assert.InRange(Runner.playerSpeed, start, start + 0.02f);
 	}
 
 	// J13: pause (its button, or the Menu key) stops the run, resume counts down and goes on,
@@ -383,5 +387,41 @@ public class RunTests : NoScriptException {
 		s = s.Restart();
 		s.Login();
 		Assert.Contains("sprite ui_map_btn_available  (Btn_3)", s.Do("tap UI/Title_Main/StageSelectBtn", "wait 1", "show"));
+	}
+
+	// J08 rule: tilted into a turn (stage 4's first), the runner takes it where the tilt matches,
+	// without skipping ahead along the tile.
+	[Fact]
+	public void ATiltIntoATurnDoesNotSkipTheRunnerAhead() {
+		Session s = At(4);
+		Start(s);
+		RoadController road = RoadController.GetInstance();
+		Assert.True(Steer(s, () => road.getCurrentCell().getNext(RoadCell.cellDirection.invalid).type == RoadCell.CellType.L_Tile));
+		RoadCell turn = road.getCurrentCell().getNext(RoadCell.cellDirection.invalid);
+		s.Do(RoadCell.IsTurningLeft(turn.direction, RoadCell.cellDirection.invalid) ? "tilt -0.15" : "tilt 0.15");
+		float last = 0f, most = 0f;
+		Assert.True(Steer(s, () => {
+			if(road.getCurrentCell() == turn) {
+				most = Mathf.Max(most, Runner.cellProgress - last);
+			}
+			last = Runner.cellProgress;
+			return road.getCurrentCell().num > turn.num;
+		}));
+		// a frame's run is about 0.045 of the tile
+		Assert.InRange(most, 0.04f, 0.05f);
+		Assert.Equal(PlayerController.playerAction.running, Runner.currentAction);
+	}
+
+	// J08 rule: with the road's half tiles doubled, a half tile of the stage's pattern comes twice,
+	// not on and on (stage 21 has one near the start).
+	[Fact]
+	public void HalfTilesComeInPairs() {
+		Session s = At(21);
+		RoadController.GetInstance()._config.doubleHalfTileLength = true;
+		string road = " ";
+		RoadController.OnCellCreated += (cell, n, queue, type) => road += cell.type + " ";
+		Start(s);
+		s.Do("wait 2");
+		Assert.Contains(" I_Tile I_Tile_Half_Rear_L I_Tile_Half_Rear_L I_Tile ", road);
 	}
 }
