@@ -93,20 +93,20 @@ public class AudioContainer : MonoBehaviour {
 	void InputAllAudios()
     {
 
-		foreach (AudioClip name in d_audioList)
+		foreach (AudioClip clip in d_audioList)
 		{
 			SFXSet newInfo = new SFXSet();
-			newInfo.audioClip = name;
-			newInfo.ID = name.name;
+			newInfo.audioClip = clip;
+			newInfo.ID = clip.name;
 			list_sfxList.Add(newInfo);
 		}
 		d_audioList.Clear();
         
-		foreach (AudioClip name in d_musicList)
+		foreach (AudioClip clip in d_musicList)
         {
 			SFXSet newInfo = new SFXSet();
-			newInfo.audioClip = name;
-			newInfo.ID = name.name;
+			newInfo.audioClip = clip;
+			newInfo.ID = clip.name;
 			list_musicList.Add(newInfo);
 		}
 

@@ -1358,22 +1358,16 @@ public class PlayerController : MonoBehaviour
 			GetComponent<Animation>()[anim.name].wrapMode = WrapMode.Loop;
 		}
 		foreach (AnimationClip anim in clipsJump) {
-			float speed = 1.25f;
-			WrapMode wrapMode = WrapMode.Once;
-			GetComponent<Animation>()[anim.name].wrapMode = wrapMode;
-			GetComponent<Animation>()[anim.name].speed = speed;
+			GetComponent<Animation>()[anim.name].wrapMode = WrapMode.Once;
+			GetComponent<Animation>()[anim.name].speed = 1.25f;
 		}
 		foreach (AnimationClip anim in clipsDuck) {
-			float speed = 0.75f;
-			WrapMode wrapMode = WrapMode.Once;
-			GetComponent<Animation>()[anim.name].wrapMode = wrapMode;
-			GetComponent<Animation>()[anim.name].speed = speed;
+			GetComponent<Animation>()[anim.name].wrapMode = WrapMode.Once;
+			GetComponent<Animation>()[anim.name].speed = 0.75f;
 		}
 		foreach (AnimationClip anim in clipsStumble) {
-			float speed = 1f;
-			WrapMode wrapMode = WrapMode.Once;
-			GetComponent<Animation>()[anim.name].wrapMode = wrapMode;
-			GetComponent<Animation>()[anim.name].speed = speed;
+			GetComponent<Animation>()[anim.name].wrapMode = WrapMode.Once;
+			GetComponent<Animation>()[anim.name].speed = 1f;
 		}
 	}
 

@@ -1304,7 +1304,7 @@ public class RoadController : MonoBehaviour
         return getRoadTheme(_currentThemeName);
     }
 
-    void initCutMesh(StaticModel_Pool _tilesA_I, int index)
+    void initCutMesh(StaticModel_Pool pool, int index)
     {
         // cut 'I' Mesh
         for (int m = 0; m < _config.poolInstanceCount_I; m++)
@@ -1313,10 +1313,9 @@ public class RoadController : MonoBehaviour
             // Every instance is fetched before any is released, so each one in the pool is cut
             // exactly once to this z-scale. Releasing inside the loop would hand back the same
             // instance again.
-            GameObject o = _tilesA_I.fetch().prefabInstance;
-            RoadCell.cutMesh(o, randZf[ index]);
+            RoadCell.cutMesh(pool.fetch().prefabInstance, randZf[ index]);
         }
-        _tilesA_I.releaseAll();
+        pool.releaseAll();
     }
 
     float getRandZScale()
