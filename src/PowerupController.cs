@@ -37,7 +37,7 @@ public class PowerupController : MonoBehaviour
         if (_powerupsController != null)
         {
             // 5 rad/s turned into degrees: 5 × 57.29578 ≈ 286.5 degrees per second.
-            transform.RotateAround(transform.position, Vector3.up, Time.deltaTime * 5 * 57.29578f);
+            transform.RotateAround(transform.position, Vector3.up, Time.deltaTime * 5 * Mathf.Rad2Deg);
 
             if (GameController.GetInstance().getCurrentPlayer() != null)
             {

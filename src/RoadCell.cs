@@ -359,7 +359,7 @@ public class RoadCell
         // The tile spans 6 units along the travel axis, centred on position, scaled by zScale. For
         // example, percentAcross 0 gives -3, 0.5 gives 0 and 1 gives +3. With zScale 2,
         // percentAcross 0.75 gives 3.
-        float distance = (6 * (percentAcross - 0.5f) * zScale);
+        float distance = (RoadCell._SCALING * (percentAcross - 0.5f) * zScale);
 
         if (direction == RoadCell.cellDirection.north)
         {
@@ -552,7 +552,7 @@ public class RoadCell
         // This uses the same 6-unit span as getCellProgressPosition. For L and T tiles, though,
         // the axis changes at the tile centre (percentAcross 0.5) instead of following a turned
         // flag. At exactly 0.5 the entry axis is used.
-        float distance = (6 * (percentAcross - 0.5f) * zScale);
+        float distance = (RoadCell._SCALING * (percentAcross - 0.5f) * zScale);
 
         if (direction == RoadCell.cellDirection.north)
         {
@@ -2618,8 +2618,7 @@ public class RoadCell
     }
 
     /// <summary>
-    /// This is the cell length in world units. It matches the 6 used in the progress-position
-    /// spans.
+    /// This is the cell length in world units, which the progress-position spans use too.
     /// </summary>
     public const float _SCALING = 6f;
 

@@ -100,9 +100,9 @@ public class TutorialController : MonoBehaviour {
 		
 		if (currentPhase == Phase.Tilt && coinTiltPlaceLeft > 0) {
 			coinTiltPlaceLeft--;
-	        // Coins go to row 2 or row 0 at random, so the player must tilt to one side to collect
-	        // them.
-	        CoinsController.GetInstance().attachCoinsToCell(cell, CoinsController.GetInstance().getCoinTileEntry(RoadCell.CellType.I_Tile, (TileRow)(Random.value < 0.5f ? 2 : 0)), "tutorial_coins");	
+	        // Coins go to the left or the right row at random, so the player must tilt to one side
+	        // to collect them.
+	        CoinsController.GetInstance().attachCoinsToCell(cell, CoinsController.GetInstance().getCoinTileEntry(RoadCell.CellType.I_Tile, Random.value < 0.5f ? TileRow.Left : TileRow.Right), "tutorial_coins");	
 		}	
 	}
 	
