@@ -12,7 +12,7 @@ public static partial class GameUI {
 	/// </summary>
 	static int PackCount(string id) {
 		TextAsset file = Resources.Load("settings.unity3d/price_info", typeof(TextAsset)) as TextAsset;
-		foreach(PricePri p in ESXMLSerializer.Deserialize2<List<PricePri>>(file.text)) {
+		foreach(PricePri p in ESXMLSerializer.Deserialize<List<PricePri>>(file.text)) {
 			if(p.ID == id) {
 				return p.Size;
 			}

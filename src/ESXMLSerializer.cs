@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class ESXMLSerializer {
 	
-	public static T Deserialize2<T>(string data)
+	public static T Deserialize<T>(string data)
     {
         try
         {

@@ -85,10 +85,10 @@ public class GameInfoController : MonoBehaviour {
             && GameController.GetInstance().getCurrentPlayer().currentAction != PlayerController.playerAction.dead
             && RoadCell.IsGameplayCell(RoadController.GetInstance().getCurrentCell().type))
         {
-            float temp = Time.deltaTime;
+            float deltaTime = Time.deltaTime;
             float distanceTravelledThisFrame = GameController.GetInstance().getCurrentPlayer().distanceTravelledThisFrame;
 
-            this.time += temp;
+            this.time += deltaTime;
             this.distance += distanceTravelledThisFrame;
             // Score per frame = distance * (MultipleScore + 1) * (GameScore + 1); e.g. 2 m with
             // MultipleScore 1 and GameScore 0.1 gives 2 * 2 * 1.1 = 4.4.
@@ -97,20 +97,20 @@ public class GameInfoController : MonoBehaviour {
                 * (totalBonus.GameScore + 1);
             // Experience grows by a tenth of the distance plus elapsed seconds; the Experience
             // bonus is applied only later, in getTotalExperience.
-            this.experience += distanceTravelledThisFrame*0.1f + temp;
+            this.experience += distanceTravelledThisFrame*0.1f + deltaTime;
 
             switch (GameController.GetInstance().getCurrentPlayer().getPowerupState())
             {
                 case PlayerController.PlayerPowerupState.boost:
-                    this.boost_time += temp;
+                    this.boost_time += deltaTime;
                     this.boost_distance += distanceTravelledThisFrame;
                     break;
                 case PlayerController.PlayerPowerupState.invisibility:
-                    this.invisibility_time += temp;
+                    this.invisibility_time += deltaTime;
                     this.invisibility_distance += distanceTravelledThisFrame;
                     break;
                 case PlayerController.PlayerPowerupState.magnet:
-                    this.magnet_time += temp;
+                    this.magnet_time += deltaTime;
                     this.magnet_distance += distanceTravelledThisFrame;
                     break;
             }

@@ -134,11 +134,11 @@ public class MainViewController : MonoBehaviour {
 		
 		SetGift();
 
-		int currentMaxLife = UserController.getInstance().Life;
+		int currentLife = UserController.getInstance().Life;
 		// Five life icons, lit up to the current life count.
 		for(int i = 0; i < 5; ++i)
 		{
-			energySpr[i].enabled = ((i + 1) <= currentMaxLife);		
+			energySpr[i].enabled = ((i + 1) <= currentLife);		
 		}
 	}	
 	
@@ -161,7 +161,7 @@ public class MainViewController : MonoBehaviour {
 		// Rows are 100 units apart.
 		for(; i < 20; i++)
 		{
-			GameObject item = (i < itemList.Count) ? itemList[i] : (GameObject)GameObject.Instantiate(rankingItem);
+			GameObject item = (i < itemList.Count) ? itemList[i] : GameObject.Instantiate(rankingItem);
 			item.name = "item " + i;
 			item.transform.parent = rankingGrid.transform;
             item.transform.localPosition = new Vector3(0, -100 * i, 0);
@@ -176,7 +176,7 @@ public class MainViewController : MonoBehaviour {
 		// Players ranked below 20 with a score get an extra row 21 for themselves.
 		if (selfData.Number >20 && selfData.Score > 0)
 		{
-			GameObject item = (i < itemList.Count) ? itemList[i] : (GameObject)GameObject.Instantiate(rankingItem);
+			GameObject item = (i < itemList.Count) ? itemList[i] : GameObject.Instantiate(rankingItem);
 			item.name = "item " + i;
 			item.transform.parent = rankingGrid.transform;
             item.transform.localPosition = new Vector3(0, -100 * i, 0);

@@ -211,7 +211,7 @@ public class PriceController : MonoBehaviour
     private void Load()
     {
         // Entries are read from an XML text asset in Resources; a missing asset throws here.
-        var infos = ESXMLSerializer.Deserialize2<List<PricePri>>((Resources.Load(_config.infoFile, typeof(TextAsset)) as TextAsset).text);
+        var infos = ESXMLSerializer.Deserialize<List<PricePri>>((Resources.Load(_config.infoFile, typeof(TextAsset)) as TextAsset).text);
         _priceInfo.Clear();
         for (var i = 0; i < infos.Count; i++)
         {

@@ -164,15 +164,13 @@ public class UIViewComponent : MonoBehaviour {
 	}
 
 	void onViewChanged(UIViewType lastView, UIViewType thisView) {
-		// The names are swapped: containsLast tests the new view and containsThis tests the old
-		// one.
-		bool containsLast = belongsView.Contains(thisView);
-		bool containsThis = belongsView.Contains(lastView);
+		bool containsThis = belongsView.Contains(thisView);
+		bool containsLast = belongsView.Contains(lastView);
 		
-		if(containsLast && !containsThis) {
+		if(containsThis && !containsLast) {
 			onViewAdded(thisView);
 		}
-		else if(!containsLast && containsThis) {			
+		else if(!containsThis && containsLast) {			
 			onViewRemoved(lastView);
 		}		
 	}
@@ -205,10 +203,10 @@ public class UIViewComponent : MonoBehaviour {
 		if(onPlayTween != null) {
 			if(openDelegate == null) {
 				openDelegate = new EventDelegate( delegate () {
-					foreach (UIViewType viewComponent in belongsView) 
+					foreach (UIViewType view in belongsView) 
 					{
 						if(OnTransitionFinished_on != null)
-							OnTransitionFinished_on(viewComponent);
+							OnTransitionFinished_on(view);
 					}
 					// The delegate removes itself, so each Play reports at most once.
 					onPlayTween.onFinished.Remove(openDelegate);
@@ -264,9 +262,9 @@ public class UIViewComponent : MonoBehaviour {
 
 		// With nothing to animate, the open counts as finished at once.
 		if(onPlayTween == null && onTweens.Length == 0) {
-			foreach (UIViewType viewComponent in belongsView) {
+			foreach (UIViewType view in belongsView) {
 				if(OnTransitionFinished_on != null)
-					OnTransitionFinished_on(viewComponent);
+					OnTransitionFinished_on(view);
 			}
 		}
 
@@ -308,10 +306,10 @@ public class UIViewComponent : MonoBehaviour {
 		if(offPlayTween != null) {
 			if(closeDelegate == null) {
 				closeDelegate = new EventDelegate( delegate () {
-					foreach (UIViewType viewComponent in belongsView) 
+					foreach (UIViewType view in belongsView) 
 					{
 						if(OnTransitionFinished_off != null)
-							OnTransitionFinished_off(viewComponent);
+							OnTransitionFinished_off(view);
 					}
 					offPlayTween.onFinished.Remove(closeDelegate);
 				});
@@ -323,10 +321,10 @@ public class UIViewComponent : MonoBehaviour {
 			// With no offPlayTween, the close plays onPlayTween backwards instead.
 			if(closeReverseDelegate == null) {
 				closeReverseDelegate = new EventDelegate( delegate () {
-					foreach (UIViewType viewComponent in belongsView) 
+					foreach (UIViewType view in belongsView) 
 					{
 						if(OnTransitionFinished_off != null)
-							OnTransitionFinished_off(viewComponent);
+							OnTransitionFinished_off(view);
 					}
 					onPlayTween.onFinished.Remove(closeReverseDelegate);
 				});
@@ -380,10 +378,10 @@ public class UIViewComponent : MonoBehaviour {
 			
 			gameObject.SetActive(false);		
 			
-			foreach (UIViewType viewComponent in belongsView) 
+			foreach (UIViewType view in belongsView) 
 			{
 				if(OnTransitionFinished_off != null)
-					OnTransitionFinished_off(viewComponent);
+					OnTransitionFinished_off(view);
 			}
 		}
 		
@@ -414,10 +412,10 @@ public class UIViewComponent : MonoBehaviour {
 					dragCameras[i].momentumAmount = momentumValues[i];
 					dragCameras[i].enabled = true;
 				}				
-				foreach (UIViewType viewComponent in belongsView) 
+				foreach (UIViewType view in belongsView) 
 				{
 					if(OnTransitionFinished_on != null)
-						OnTransitionFinished_on(viewComponent);
+						OnTransitionFinished_on(view);
 				}	
 			}
 		}
@@ -438,10 +436,10 @@ public class UIViewComponent : MonoBehaviour {
 				}
 				gameObject.SetActive(false);
 				
-				foreach (UIViewType viewComponent in belongsView) 
+				foreach (UIViewType view in belongsView) 
 				{
 					if(OnTransitionFinished_off != null)
-						OnTransitionFinished_off(viewComponent);
+						OnTransitionFinished_off(view);
 				}				
 			}
 		}
@@ -459,10 +457,10 @@ public class UIViewComponent : MonoBehaviour {
 		}
 		gameObject.SetActive(false);
 		
-		foreach (UIViewType viewComponent in belongsView) 
+		foreach (UIViewType view in belongsView) 
 		{
 			if(OnTransitionFinished_off != null)
-				OnTransitionFinished_off(viewComponent);
+				OnTransitionFinished_off(view);
 		}
 	}
 }

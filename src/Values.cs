@@ -31,11 +31,11 @@ public class Values : MonoBehaviour {
 	}
 	
 	public static CS_TYPE CS_ID_TO_TYPE(string id) {		
-		for(int dummy = 0; dummy < CS_ID_Val.Length; dummy++) {
+		for(int i = 0; i < CS_ID_Val.Length; i++) {
 			// Prefix match, so ids with a suffix still resolve; "cs_s" is checked after earlier
 			// entries and can match other "cs_s..." ids.
-			if (id.StartsWith(CS_ID_Val[dummy])) {
-				return (CS_TYPE)dummy;
+			if (id.StartsWith(CS_ID_Val[i])) {
+				return (CS_TYPE)i;
 			}
 		}
 		
