@@ -20,7 +20,7 @@ public class EquipmentsViewController : MonoBehaviour {
 		{
 			// The template itself becomes row 0 and the other rows are copies of it, so no hidden
 			// template is left over.
-			GameObject go = (i==0)? item : (GameObject)GameObject.Instantiate(item);
+			GameObject go = (i==0)? item : GameObject.Instantiate(item);
 			go.name = "" + i;
 			go.transform.parent = grid.transform;
 			go.transform.localPosition = new Vector3(0f,0f,0f);

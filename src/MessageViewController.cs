@@ -70,7 +70,7 @@ public class MessageViewController : MonoBehaviour {
 		for(; i < MailController.getInstance().getMailsCount(); i++) {
 			// Existing children are reused by index; new items are created only when the list is
 			// longer than the grid.
-			GameObject obj = i < list.Count ? list[i] : Instantiate(mailItem) as GameObject;
+			GameObject obj = i < list.Count ? list[i] : Instantiate(mailItem);
 			obj.name = "item " + i;
 
             //setting
@@ -103,7 +103,7 @@ public class MessageViewController : MonoBehaviour {
 
 		int i = 0;
 		for(; i < DailyMissionController.getInstance().getDailyMissionCount(); i++) {
-			GameObject obj = i < list.Count ? list[i] : Instantiate(dailyMissionItem) as GameObject;
+			GameObject obj = i < list.Count ? list[i] : Instantiate(dailyMissionItem);
 			obj.name = "item " + i;
 
             //setting

@@ -79,10 +79,10 @@ public class ResultViewController : MonoBehaviour {
 
         missionClearGrp.SetActive (ValrelioStageInfoController.GetInstance ().getCurValrelioStageInfo ().mbClear);
 
-        // Restart is disabled and greyed only when a level-up is pending in mode 0. In every other
-        // case it is re-enabled, because the same object is reused across results.
+        // Restart is disabled and greyed only when a level-up is pending in Normal mode. In every
+        // other case it is re-enabled, because the same object is reused across results.
         if ( UserController.getInstance().canLevelUp() && 
-             (int)GameController.GetInstance().mode == 0 ) {
+             GameController.GetInstance().mode == GameMode.Normal ) {
             restartGrp.GetComponent<Collider>().enabled = false;
             restartGrp.GetComponent<UIButton>().UpdateColor(false,true);
         } else {
@@ -104,8 +104,8 @@ public class ResultViewController : MonoBehaviour {
             playTween.Play(true);
         }
 
-        // Best score is shown only in mode 0 and Propellor. Other modes show "-".
-        if ( (int)GameController.GetInstance().mode == 0 || GameController.GetInstance().mode == GameMode.Propellor) {
+        // Best score is shown only in Normal and Propellor modes. Other modes show "-".
+        if ( GameController.GetInstance().mode == GameMode.Normal || GameController.GetInstance().mode == GameMode.Propellor) {
             scoreBestLabel.text = ValrelioStageInfoController.GetInstance ().getCurValrelioStageInfo ().mHighestScore.ToString();
         } else {
             scoreBestLabel.text = "-";

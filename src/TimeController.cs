@@ -64,7 +64,7 @@ public class TimeController : MonoBehaviour {
 	     System.TimeSpan span = (value - new System.DateTime(1970, 1, 1, 0, 0, 0,0).ToLocalTime());
 	     
 	     //return the total seconds (which is a UNIX timestamp)
-	     return (double)span.TotalSeconds;
+	     return span.TotalSeconds;
 	}
 	
 	/// <summary>
